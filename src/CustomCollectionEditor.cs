@@ -1,0 +1,53 @@
+/*
+ * Collection editor for BranodexListView columns: after the editing dialog closes it refreshes the
+ * list view, and each new column is named "Column" followed by a counter.
+ */
+using System;
+using System.ComponentModel;
+using System.Windows.Forms;
+using System.ComponentModel.Design;
+using System.ComponentModel.Design.Serialization;
+
+namespace QuasaVan.Tools
+{
+	internal class CustomCollectionEditor : CollectionEditor
+	{
+		private int m_nUnique = 1;
+
+		public CustomCollectionEditor(Type type) : base(type) 
+		{
+		}
+
+		public override object EditValue(ITypeDescriptorContext context, IServiceProvider isp, object value)
+		{
+			// The edited component must be a BranodexListView, or this cast throws.
+			BranodexListView lv = (BranodexListView)context.Instance;
+
+			object result = base.EditValue(context, isp, value);
+
+			lv.Refresh();
+
+			return(result);
+		}
+
+		protected override object CreateInstance(Type itemType)
+		{
+			object[] names;
+			string   strName;
+			
+			// The counter advances after every attempt and is never reset, so one editor keeps
+			// handing out increasing numbers.
+			do	{
+				strName = "Column" + m_nUnique.ToString();
+				names = GetItems(strName);
+				m_nUnique++;
+			} while(names.Length != 0);
+
+			BranodexColumn col = (BranodexColumn)base.CreateInstance (itemType);
+
+			col.Name = strName;
+			
+			return(col);
+		}
+	}
+}
