@@ -16,7 +16,6 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Reflection;
 using System.IO;
-using Compatibility;
 #endregion
 
 
@@ -1770,6 +1769,7 @@ namespace QuasaVan.Tools
         Popup,
         AlwaysFlat,
         Detent,
+        ThreeD = Normal,
     }
     #endregion
 

@@ -1,5 +1,5 @@
 /*
- * Lets the form designer write a BranodexColumn into generated code: the converter says it can produce
+ * Lets the form designer write a BranodexGridColumn into generated code: the converter says it can produce
  * an InstanceDescriptor, builds one from the column's parameterless constructor, and leaves all
  * other conversions to the base converter.
  */
@@ -22,10 +22,10 @@ namespace QuasaVan.Tools
 		}
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType) {
-			if ((destinationType == typeof(InstanceDescriptor)) && (value is BranodexColumn)) {
-				BranodexColumn col = (BranodexColumn)value;
+			if ((destinationType == typeof(InstanceDescriptor)) && (value is BranodexGridColumn)) {
+				BranodexGridColumn col = (BranodexGridColumn)value;
 
-				ConstructorInfo ctor = typeof(BranodexColumn).GetConstructor(new Type[0]);
+				ConstructorInfo ctor = typeof(BranodexGridColumn).GetConstructor(new Type[0]);
 				if (ctor != null) {
 					// Passing false marks the description as incomplete, so the designer also
 					// saves the column's properties after the constructor call.

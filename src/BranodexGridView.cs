@@ -25,7 +25,7 @@ namespace QuasaVan.Tools
     /// <summary>
     /// Implements a Grid View for Win Forms.
     /// </summary>
-    [ToolboxBitmap(typeof(BranodexListView), "Controls.BranodexGridView.BranodexGridView.ico")]
+    [ToolboxBitmap(typeof(BranodexGridView), "Controls.BranodexGridView.BranodexGridView.ico")]
     [ToolboxItem(true)]
     [Designer(typeof(BranodexGridViewDesigner))]
     public class BranodexGridView : Grid, ISupportInitialize

@@ -1,5 +1,5 @@
 /*
- * Lets the Windows Forms designer write a BranodexListViewItem as code: it reports that it can convert
+ * Lets the Windows Forms designer write a BranodexGridItem as code: it reports that it can convert
  * to an InstanceDescriptor, and builds one from the item's parameterless constructor.
  */
 using System;
@@ -24,10 +24,10 @@ namespace QuasaVan.Tools
 		{
 			if (typeof(InstanceDescriptor) == destinationType)  
 			{
-				if (value is BranodexListViewItem)  
+				if (value is BranodexGridItem)  
 				{
-					BranodexListViewItem LISubItem = (BranodexListViewItem) value;
-					System.Reflection.ConstructorInfo cInfo = typeof(BranodexListViewItem).GetConstructor(new Type[] {});
+					BranodexGridItem LISubItem = (BranodexGridItem) value;
+					System.Reflection.ConstructorInfo cInfo = typeof(BranodexGridItem).GetConstructor(new Type[] {});
 					// Passing false as isComplete tells the serializer that the constructor alone
 					// does not rebuild the item, so its properties are written separately.
 					if (cInfo != null) 

@@ -58,7 +58,7 @@ namespace QuasaVan.Tools
 
         public BranodexSelectedGridColumnCollection( BranodexGridView parent )
         {
-            _parent = parent;
+            Parent = parent;
 
                 
         }

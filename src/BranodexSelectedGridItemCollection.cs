@@ -15,7 +15,7 @@ namespace QuasaVan.Tools
 
 		public BranodexSelectedGridItemCollection(BranodexGridView parent)
 		{
-			_parent = parent;
+			Parent = parent;
 		}
 
 		private void Clear()

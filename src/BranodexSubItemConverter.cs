@@ -1,5 +1,5 @@
 /*
- * Does the same for BranodexSubItem: the designer is told it can convert to an InstanceDescriptor and
+ * Does the same for BranodexGridSubItem: the designer is told it can convert to an InstanceDescriptor and
  * gets one naming the parameterless constructor, marked incomplete so properties are serialized
  * separately.
  */
@@ -23,9 +23,9 @@ namespace QuasaVan.Tools
 
 		public override object ConvertTo(ITypeDescriptorContext context, CultureInfo culture, object value, Type destinationType)
 		{
-			if (destinationType == typeof(InstanceDescriptor) && value is BranodexSubItem)  
+			if (destinationType == typeof(InstanceDescriptor) && value is BranodexGridSubItem)  
 			{
-				System.Reflection.ConstructorInfo cInfo = typeof(BranodexSubItem).GetConstructor(new Type[] {});
+				System.Reflection.ConstructorInfo cInfo = typeof(BranodexGridSubItem).GetConstructor(new Type[] {});
 				if (cInfo != null) 
 					return new InstanceDescriptor(cInfo, null, false);
 			}

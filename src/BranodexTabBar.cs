@@ -78,15 +78,15 @@ namespace QuasaVan.Tools
     /// <value>Private member for HighlightBackColor</value>
     private Color                                      _highlightBackColor = SystemColors.Highlight;
     /// <value>Private member for HighlightTextColor</value>
-    private Color                                      _highlightTextColor = System.Windows.Forms.SystemColors.MenuText;
+    private Color                                      _highlightTextColor = SystemColors.MenuText;
     /// <value>Private member for InactiveBackColor</value>
     private Color                                      _inactiveBackColor  = SystemColors.Highlight;
     /// <value>Private member for InactiveTextColor</value>
-    private Color                                      _inactiveTextColor  = System.Windows.Forms.SystemColors.MenuText;
+    private Color                                      _inactiveTextColor  = SystemColors.MenuText;
     /// <value>Private member for _selectedBackColor</value>
     private Color                                      _selectedBackColor    = SystemColors.Highlight;
     /// <value>Private member for _selectedTextColor</value>
-    private Color                                      _selectedTextColor  = System.Windows.Forms.SystemColors.MenuText;
+    private Color                                      _selectedTextColor  = SystemColors.MenuText;
     /// <value>Private member for Font</value>
     private Font                                       _font               = System.Windows.Forms.SystemInformation.MenuFont;
     /// <value>Private member for HotTrack</value>

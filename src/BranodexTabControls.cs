@@ -64,7 +64,11 @@ namespace QuasaVan.Tools
     /// <summary>
     /// No dock lines.
     /// </summary>
-    NoDockLines
+    NoDockLines,
+    Flat,
+    Buttons,
+    PopupButtons,
+    FlatButtons
   };
   /// <summary>
   /// Drawing state of a tab, stored per TabItem through its State property.
@@ -77,6 +81,9 @@ namespace QuasaVan.Tools
   };
   #endregion
 
+  // The older TabPageCollection, TabItem and TabItemCollection below stay out of the build:
+  // TabPageCollection.cs, TabItem.cs and TabItemCollection.cs hold the copies that are built.
+#if OLDER_TAB_CLASSES
   #region TabPageCollection Class
   /// <summary>
   /// A collection of <see cref="TabPage"/> objects.
@@ -275,4 +282,5 @@ namespace QuasaVan.Tools
   }
   #endregion
 
+#endif
 }

@@ -1,5 +1,5 @@
 /*
- * Collection editor for BranodexListView columns: after the editing dialog closes it refreshes the
+ * Collection editor for BranodexGridView columns: after the editing dialog closes it refreshes the
  * list view, and each new column is named "Column" followed by a counter.
  */
 using System;
@@ -20,8 +20,8 @@ namespace QuasaVan.Tools
 
 		public override object EditValue(ITypeDescriptorContext context, IServiceProvider isp, object value)
 		{
-			// The edited component must be a BranodexListView, or this cast throws.
-			BranodexListView lv = (BranodexListView)context.Instance;
+			// The edited component must be a BranodexGridView, or this cast throws.
+			BranodexGridView lv = (BranodexGridView)context.Instance;
 
 			object result = base.EditValue(context, isp, value);
 
@@ -43,7 +43,7 @@ namespace QuasaVan.Tools
 				m_nUnique++;
 			} while(names.Length != 0);
 
-			BranodexColumn col = (BranodexColumn)base.CreateInstance (itemType);
+			BranodexGridColumn col = (BranodexGridColumn)base.CreateInstance (itemType);
 
 			col.Name = strName;
 			

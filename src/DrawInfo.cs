@@ -15,6 +15,26 @@ namespace QuasaVan.Tools
 		protected System.Drawing.Rectangle _rectDraw;
 		protected TabItem _tabItem;
 
+		public DrawInfo(System.Drawing.Rectangle rectDraw)
+		{
+			_rectDraw=rectDraw;
+		}
+
+		public DrawInfo(System.Drawing.Rectangle rectDraw, MenuCmd menuCmd) : this(rectDraw)
+		{
+			_menuCmd=menuCmd;
+		}
+
+		public DrawInfo(System.Drawing.Rectangle rectDraw, MenuCmd menuCmd, bool separator) : this(rectDraw, menuCmd)
+		{
+			_separator=separator;
+		}
+
+		public DrawInfo(System.Drawing.Rectangle rectDraw, TabItem tabItem) : this(rectDraw)
+		{
+			_tabItem=tabItem;
+		}
+
 		public BranodexButton Button
 		{
 			get {return _btn;}

@@ -1028,7 +1028,7 @@ namespace QuasaVan.Tools
         // changed.
         if (Parent != null) 
         {
-          if (this.BranodexGridView != null) 
+          if (this.BranodexGridView != null && this.Index < this.BranodexGridView.Grid.ColumnsCount) 
           {
             this.BranodexGridView.Grid.Columns[this.Index].Width = value;
           }

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace QuasaVan.Tools.Win32
 {
-	public class WinApi
+	public partial class WinApi
 	{
 		#region KEY DEFINES, SHIFT & STATE
 		public const int 		VK_SHIFT	= 0x10;
@@ -38,9 +38,6 @@ namespace QuasaVan.Tools.Win32
 			uint wParam, /* first message parameter */
 			uint lParam  /* second message parameter */
 			);
-
-		[DllImport("user32.dll", CharSet=CharSet.Auto)]
-		public static extern int GetKeyState(int keyCode);
 		#endregion
 	}
 }

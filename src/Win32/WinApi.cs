@@ -12,7 +12,7 @@ using System.Security;
 
 namespace QuasaVan.Tools.Win32
 {
-	public class WinApi
+	public partial class WinApi
 	{
 		public delegate int CompareFunc(IntPtr param1, IntPtr param2, IntPtr sortParam);
 
