@@ -348,12 +348,12 @@ namespace QuasaVan.Tools
                 return;
             FileInfo fi = new FileInfo(strSoundNq);
             // A bare file name that does not exist relative to the working directory is retried
-            // under the Windows media folder. For example, "x.wav" becomes
-            // "%SystemRoot%\media\x.wav" expanded, and if that is also missing the method returns
+            // under the Windows media folder. For example, "x.wav" becomes "media" and "x.wav"
+            // joined under %SystemRoot% expanded, and if that is also missing the method returns
             // without playing.
             if (!fi.Exists) // try constructed filename
             {
-                strSoundNq = "%SystemRoot%\\media\\" + strSoundNq; // try windows media directory
+                strSoundNq = Path.Combine(Path.Combine("%SystemRoot%", "media"), strSoundNq); // try windows media directory
                 strSoundNq = Environment.ExpandEnvironmentVariables(strSoundNq);
                 fi = new FileInfo(strSoundNq);
                 if (!fi.Exists)
@@ -580,10 +580,10 @@ namespace QuasaVan.Tools
             // when nothing is paused or BASS refuses to resume.
             if (PlayState.Equals(ChannelState.Paused))
             {
-                // The byte position is scaled by _msPlay/_lenPlay to milliseconds and padded by
-                // 300. For example, position 500,000 of length 1,000,000 with _msPlay 4000 gives
-                // 2000 + 300 = 2300 ms.
-                _playTimer.Interval = (Convert.ToInt32(PlayPosition*_msPlay/_lenPlay))+300;
+                // The bytes left are scaled by _msPlay/_lenPlay to milliseconds and padded by
+                // 300. For example, position 250,000 of length 1,000,000 with _msPlay 4000 gives
+                // 3000 + 300 = 3300 ms.
+                _playTimer.Interval = (Convert.ToInt32((_lenPlay-PlayPosition)*_msPlay/_lenPlay))+300;
                 if (Un4seen.Bass.Bass.BASS_ChannelPlay(_hPlay,false))
                 {
                     _playTimer.Start();
