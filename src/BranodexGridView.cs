@@ -195,6 +195,9 @@ namespace QuasaVan.Tools
 
             //Get current item.
             int nRow = editor.EditPosition.Row - 1;
+            // An editor control whose value changes outside an edit (a new Maximum pulling its
+            // value in, new combo items) edits no cell: nothing is stored or raised.
+            if ( nRow < 0 ) return;
             // Grid columns map one to one to sub item indexes, so the column is used unchanged.
             int nCol = editor.EditPosition.Column;
 
@@ -297,6 +300,8 @@ namespace QuasaVan.Tools
 
             //Redim.
             Redim( 1, 0 );
+            // The items go with their rows; the blank items below start the collection again.
+            Items.Clear();
 
             // One fixed header row at grid row 0; every item index in this class is the grid row
             // minus one because of it.
@@ -309,6 +314,7 @@ namespace QuasaVan.Tools
             // Row selection makes a click select the whole row, which Selection_SelectionChanged
             // turns into an item index.
             this.SelectionMode  = GridSelectionMode.Row;
+            this.Selection.SelectionChanged -= new RangeRegionChangedEventHandler(Selection_SelectionChanged);
             this.Selection.SelectionChanged += new RangeRegionChangedEventHandler(Selection_SelectionChanged);
 
             //---------------------------------------------------------------
