@@ -55,32 +55,47 @@ public class GridTests
 		grid.SubItemChanged += delegate(object s, SubItemChangedEventArgs e) { seen.Add("changed " + e.Row + "," + e.Column + " " + e.OldValue); };
 		grid.SubItemDoubleClick += delegate(object s, SubItemDoubleClickEventArgs e) { seen.Add("dbl " + e.Row + "," + e.Column); };
 		Exception error = null;
+		DateTime d2 = new DateTime(2025, 1, 2, 3, 4, 0);
 		form.Shown += delegate
 		{
 			try
 			{
-				// Click the second row's Count cell: the row is selected and its editor laid over the cell.
-				int fc = grid.Columns[0].Width + grid.Columns[1].Width + grid.Columns[2].Width + 5, rowH = grid.Font.Height + 6;
-				Point p = new Point(fc, rowH * 2 + 3);
-				WinApi.SendMessage(grid.Handle, WM_LBUTTONDOWN, 1, Lp(p));
-				WinApi.SendMessage(grid.Handle, WM_LBUTTONUP, 0, Lp(p));
-				NumericUpDown upDown = grid.Columns[3].NumericUpDownEditor.Control;
-				Assert.True(upDown.Visible);
-				upDown.Value = 12.5m;
-				Assert.Equal(12.5m, grid.Items[1].SubItems[3].Value);
+				// Click each cell of the second row: the row is selected once and each cell's
+				// editor is laid over it; a new value in the editor changes the sub item.
+				int rowH = grid.Font.Height + 6;
+				BranodexGridColumnCollection c = grid.Columns;
+				Action<int, int, int> send = delegate(int msg, int row, int col)
+				{
+					int x = 5;
+					for (int i = 0; i < col; i++) x += c[i].Width;
+					WinApi.SendMessage(grid.Handle, msg, msg == WM_LBUTTONUP ? 0 : 1, Lp(new Point(x, rowH * row + 3)));
+				};
+				Action<int, int> click = delegate(int row, int col) { send(WM_LBUTTONDOWN, row, col); send(WM_LBUTTONUP, row, col); };
+				click(2, 0);
+				Assert.True(c[0].TextEditor.Control.Visible);
+				c[0].TextEditor.Control.Text = "pear";
+				click(2, 1);
+				c[1].ComboBoxEditor.Control.SelectedIndex = 0;
+				click(2, 2);
+				c[2].DateTimeEditor.Control.Value = d2;
+				click(2, 3);
+				c[3].NumericUpDownEditor.Control.Value = 12.5m;
+				click(2, 4);
+				c[4].TimeEditor.Control.Value = d2;
 				// A double-click on the first row's Name cell.
-				p = new Point(5, rowH + 3);
-				WinApi.SendMessage(grid.Handle, WM_LBUTTONDOWN, 1, Lp(p));
-				WinApi.SendMessage(grid.Handle, WM_LBUTTONUP, 0, Lp(p));
-				WinApi.SendMessage(grid.Handle, WM_LBUTTONDBLCLK, 1, Lp(p));
-				WinApi.SendMessage(grid.Handle, WM_LBUTTONUP, 0, Lp(p));
+				click(1, 0);
+				send(WM_LBUTTONDBLCLK, 1, 0);
+				send(WM_LBUTTONUP, 1, 0);
 			}
 			catch (Exception ex) { error = ex; }
 			form.Close();
 		};
 		Application.Run(form);
 		if (error != null) throw error;
-		Assert.Equal(new[] { "sel 1", "changed 1,3 ", "sel 0", "dbl 0,0" }, seen);
+		Assert.Equal(new[] { "sel 1", "changed 1,0 Almond", "changed 1,1 Nut", "changed 1,2 ", "changed 1,3 ",
+			"changed 1,4 ", "sel 0", "dbl 0,0" }, seen);
+		Assert.Equal(new object[] { "pear", "Fruit", d2, 12.5m, d2 }, grid.Items[1].SubItems.Values);
+		Assert.Equal(0, grid.Items[1].SubItems[1].SelectedIndex);
 		Assert.Equal(0, grid.SelectedIndex);
 		Assert.Same(grid.Items[0], grid.SelectedItem);
 		form.Dispose();
@@ -150,6 +165,38 @@ public class GridTests
 		grid[1, 0].Value = "banana";
 		Assert.Equal(0, grid.IndexOf("banana"));
 		Assert.Equal(-1, grid.IndexOf("apple"));
+
+		// EnsureVisible scrolls to the found item's row, below the header.
+		for (int i = 0; i < 20; i++) grid.Items.Add(new BranodexGridItem(new string[] { "n" + i }));
+		Assert.False(grid.IsCellVisible(new SourceGrid.Position(22, 0), false));
+		grid.EnsureVisible(grid.Items[grid.IndexOf("n19")]);
+		Assert.True(grid.IsCellVisible(new SourceGrid.Position(22, 0), false));
+		Assert.False(grid.IsCellVisible(new SourceGrid.Position(1, 0), true));
+	}
+
+	[Fact]
+	public void StylesReachHeaderAndCellViews()
+	{
+		BranodexGridView grid = new BranodexGridView();
+		grid.BeginInit();
+		grid.RowBackColor = Color.Honeydew;
+		grid.Columns.Add(Col("A", ColumnType.Text));
+		grid.Columns.Add(Col("B", ColumnType.ComboBox));
+		grid.EndInit();
+		Assert.Equal(Color.Honeydew, grid[1, 0].View.BackColor);
+		grid.HeaderBackColor = Color.Red;
+		grid.HeaderForeColor = Color.Blue;
+		SourceGrid.Cells.Views.ColumnHeader header = (SourceGrid.Cells.Views.ColumnHeader)grid[0, 1].View;
+		Assert.Equal(Color.Red, header.Background.BackColor);
+		Assert.Equal(Color.Blue, header.ForeColor);
+		// A row's own colour gives its cells views of their own, of the same kind as before.
+		grid.Items[0].BackColor = Color.Yellow;
+		Assert.Equal(Color.Yellow, grid.Items[0].SubItems[0].BackColor);
+		Assert.IsType<SourceGrid.Cells.Views.ComboBox>(grid[1, 1].View);
+		Assert.Equal(Color.Yellow, grid[1, 1].View.BackColor);
+		Assert.Equal(Color.Honeydew, grid[2, 0].View.BackColor);
+		grid.Items[0].SubItems[0].SetDefaultView();
+		Assert.Equal(Color.Honeydew, grid[1, 0].View.BackColor);
 	}
 
 	[Fact]
