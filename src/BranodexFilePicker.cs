@@ -214,8 +214,8 @@ namespace QuasaVan.Tools
 		private string _strFilter = "All files (*.*)|*.*";
 		private string _strInitialDirectory = "";
 		/// <summary>
-		/// Folder that Path and FileNames prefix to names; set on load and on each recorded folder
-		/// change.
+		/// Folder that Path and FileNames prefix to names; set on load and on each folder change,
+		/// back moves included.
 		/// </summary>
 		private string _strPath = "";
 		private string _strSortColumnName = "Name";
@@ -902,13 +902,13 @@ namespace QuasaVan.Tools
 			get
 			{
 				// Takes the first entry of FileNames and keeps only the text after its last
-				// backslash, so "C:\Docs\a.txt" gives "a.txt".
+				// directory separator, so "C:\Docs\a.txt" gives "a.txt".
 				string strFileName = this.FileName;
 				if(strFileName.Equals(""))
 					return "";
 				else
 				{
-					int nIndex = strFileName.LastIndexOf('\\');
+					int nIndex = strFileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 					if(nIndex >= 0 && strFileName.Length > 1)
 						strFileName = strFileName.Substring(nIndex+1);
 
@@ -937,10 +937,10 @@ namespace QuasaVan.Tools
 			}
 			set
 			{
-				// Splits at the last backslash: "C:\Docs\a.txt" sets InitialDirectory to "C:\Docs"
-				// and the box to "a.txt". A trailing backslash leaves the box empty. A value
-				// without a backslash only changes the box.
-				int nIndex = value.LastIndexOf('\\');
+				// Splits at the last directory separator: "C:\Docs\a.txt" sets InitialDirectory to
+				// "C:\Docs" and the box to "a.txt". A trailing separator leaves the box empty. A value
+				// without a separator only changes the box.
+				int nIndex = value.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
 				if(nIndex >= 0)
 				{
 					this.InitialDirectory = value.Substring(0,nIndex);
@@ -1131,18 +1131,18 @@ namespace QuasaVan.Tools
 		}
 		/// <summary>
 		/// Read only property, changing this will have no effect.  Always a 
-		/// path that ends in backslash.
+		/// path that ends in a directory separator.
 		/// </summary>
 		public string Path
 		{
 			get
 			{
-				// Adds a trailing backslash when missing, so "C:\Docs" becomes "C:\Docs\". An
-				// empty folder stays "", and FileNames then returns bare names.
+				// Adds a trailing directory separator when missing, so "C:\Docs" becomes "C:\Docs\".
+				// An empty folder stays "", and FileNames then returns bare names.
 				string strPath = this._strPath;
 
-				if(strPath.Length > 0 && strPath[strPath.Length-1] != '\\')
-					strPath += "\\";
+				if(strPath.Length > 0 && strPath[strPath.Length-1] != System.IO.Path.DirectorySeparatorChar)
+					strPath += System.IO.Path.DirectorySeparatorChar;
 
 				return strPath;
 			}
@@ -1977,6 +1977,9 @@ namespace QuasaVan.Tools
 			if(!_fLoaded || this._fFileSelected || _fIgnoreFolderChange)
 				return;
 
+			// Updating the path makes FileNames build paths in the new folder, back moves included.
+			this._strPath = this.branodexFileView1.CurrentFolder;
+
 			// Back button is implemented from an independent backstack to avoid bugs in filepicker explorer
 			// component.
 			if(_fBackClicked)
@@ -1991,8 +1994,6 @@ namespace QuasaVan.Tools
 			// A copy is stored, so this form owns a PIDL that is separate from the view's own.
 			_pidlCurFolder = this.branodexFileView1.Utilities.PIDLCopy(this.branodexFileView1.CurrentPIDL);
 			UpdateUpLevel();
-			// Updating the path makes FileNames build paths in the new folder.
-			this._strPath = this.branodexFileView1.CurrentFolder;
 		}
 		private void branodexFileView1_ItemClick(object sender, SkySoftware.FileViewControl.FileViewEventArgs e)
 		{

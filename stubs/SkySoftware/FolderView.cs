@@ -1,5 +1,6 @@
 // Stand-in for SkySoftware.FolderViewControl.FolderView, written for this project from its callers:
-// a lazily filled TreeView of real folders that drives a linked FileView.
+// a lazily filled TreeView of real folders that drives a linked FileView. Like the shell's tree it
+// starts on a selected virtual "My Computer" node, which has no file-system path ("").
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -25,7 +26,7 @@ namespace SkySoftware.FolderViewControl
 		{
 			Path = path;
 			string name = System.IO.Path.GetFileName(path);
-			Text = name == "" ? path : name;
+			Text = name != "" ? name : path != "" ? path : "My Computer";
 			try { if (Directory.GetDirectories(path).Length > 0) Nodes.Add(""); } catch (Exception) { }
 		}
 
@@ -61,7 +62,12 @@ namespace SkySoftware.FolderViewControl
 		public FolderView()
 		{
 			HideSelection = false;
-			Nodes.Add(new FOVTreeNode(Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.Personal))));
+			FOVTreeNode computer = new FOVTreeNode("");
+			computer.Filled = true;
+			computer.Nodes.Add(new FOVTreeNode(Path.GetPathRoot(Environment.GetFolderPath(Environment.SpecialFolder.Personal))));
+			Nodes.Add(computer);
+			SelectedNode = computer;
+			computer.Expand();
 		}
 
 		/// <summary>The view whose folder follows this tree's selection.</summary>
@@ -76,13 +82,13 @@ namespace SkySoftware.FolderViewControl
 			set { base.SelectedNode = value; }
 		}
 
-		/// <summary>Opens the tree down to path (searching under start, or the roots) and selects it;
+		/// <summary>Opens the tree down to path (searching under start, or the drives) and selects it;
 		/// a path that doesn't exist here is ignored.</summary>
 		public void SelectNode(string path, FOVTreeNode start, bool expand)
 		{
 			if (string.IsNullOrEmpty(path) || !Directory.Exists(path)) return;
 			DirectoryInfo target = new DirectoryInfo(path);
-			TreeNodeCollection nodes = start == null ? Nodes : start.Nodes;
+			TreeNodeCollection nodes = start == null ? Nodes[0].Nodes : start.Nodes;
 			FOVTreeNode found = null;
 			for (bool more = true; more; )
 			{
