@@ -253,7 +253,7 @@ public class Methods
 		// The trailing separator is added once so each destination path is a plain concatenation;
 		// a drive root's FullName already ends with one.
 		string destDirName = destDirInfo.FullName;
-		if (!destDirName.EndsWith("\\")) destDirName += "\\";
+		if (!destDirName.EndsWith(Path.DirectorySeparatorChar.ToString())) destDirName += Path.DirectorySeparatorChar;
 		System.IO.FileAttributes attributes;
 
 		foreach (FileInfo file in fileList)
@@ -313,7 +313,7 @@ public class Methods
 				{
 					// Orphans are removed after the copy loop, so only names absent from the
 					// source listing are deleted and freshly copied files remain.
-					FileInfo orphanFile = new FileInfo(destDirInfo.FullName + "\\" + destFile);
+					FileInfo orphanFile = new FileInfo(Path.Combine(destDirInfo.FullName, destFile));
 					try
 					{
 						orphanFile.Delete();
@@ -346,7 +346,7 @@ public class Methods
 				{
 					if (Array.IndexOf(srcDirList, destSubDir) < 0)
 					{
-						DirectoryInfo orphanDir = new DirectoryInfo(destDirInfo.FullName + "\\" + destSubDir);
+						DirectoryInfo orphanDir = new DirectoryInfo(Path.Combine(destDirInfo.FullName, destSubDir));
 						try
 						{
 							orphanDir.Delete(true);
