@@ -2563,7 +2563,7 @@ namespace QuasaVan.Tools
          }
          set
          {
-            if (colorSortOrder == ColorSortOrder.Unknown)
+            if (value == ColorSortOrder.Unknown)
                colorSortOrder = ColorSortOrder.Hue;
             else
                colorSortOrder = value;
