@@ -741,7 +741,7 @@ namespace QuasaVan.Tools
       get{return _tabSelected;}
       set
       {
-        if(_tabItems.IndexOf( _tabSelected )<0)
+        if(_tabItems.IndexOf( value )<0)
           return;
         
         // An invisible or disabled tab is ignored, so assigning one leaves the current selection
@@ -3015,9 +3015,10 @@ namespace QuasaVan.Tools
     #region Delegates
     private void tabItemsCleared(object sender)
     {
-      // Resets the scroll start and the selected index before laying out the now empty collection.
+      // Resets the scroll start and the selection before laying out the now empty collection.
       _firstIndex=0;
       _tabItemSelectedIdx = -1;
+      _tabSelected = null;
       CalcRects();
       paint();
     }

@@ -513,8 +513,11 @@ namespace QuasaVan.Tools
     } 
     private void tabPagesCleared(object sender)
     {
-      // Only the remembered selection is dropped here.
+      // The shown page is hidden, the remembered selection is dropped and the tabs leave the bar.
+      if (_tabSelected != null)
+        _tabSelected.Visible = false;
       _tabSelected = null;
+      branodexTabBar1.TabItems.Clear();
     }
     private void tabPagesChanged(object sender, TabPageCollectionArgs e)
     {
@@ -522,21 +525,21 @@ namespace QuasaVan.Tools
     private void tabPagesInserted(object sender, TabPageCollectionArgs e)
     {
       // Each new page gets its own TabItem, linked both ways: the item's Tag holds the page and
-      // the page's TabItem holds the item; the tab text comes from the page's Name.
+      // the page's TabItem holds the item; the tab text comes from the page's Text.
       TabPage tabPage = e.TabPage;
       TabItem tabItem = new TabItem();
       tabItem.Tag = tabPage;
       tabPage.TabItem = tabItem;
-      tabPage.Text = tabPage.Name;
-      // The tab is added at the end of the bar, whatever index the page was inserted at.
-      branodexTabBar1.TabItems.Add(tabItem);
-      // The page must already be a child of this control, since SetChildIndex requires one; index
-      // 0 puts it in front, so its Fill docking takes only the space left by the tab bar and frame
-      // panels.
+      // The page is made a child of this control, since SetChildIndex requires one; index 0 puts
+      // it in front, so its Fill docking takes only the space left by the tab bar and frame panels.
+      Controls.Add(tabPage);
       Controls.SetChildIndex(tabPage, 0);
       tabPage.Dock = DockStyle.Fill;
       // New pages stay hidden until their tab is selected.
       tabPage.Visible = false;
+      // The tab is inserted on the bar at the index the page was inserted at, once the page is
+      // hidden, so a page the bar selects at once stays shown.
+      branodexTabBar1.TabItems.Insert(e.Index, tabItem);
       if (DesignMode)
       {
         tabPage.Paint += new PaintEventHandler(tabPagePaint); 
@@ -686,10 +689,9 @@ namespace QuasaVan.Tools
     [Browsable(false)]
     public TabPage SelectedItem
     {
-      // Setting this only stores the page; it does not show or hide pages or change the tab bar's
-      // selection.
+      // Setting this selects the page's tab on the tab bar, whose SelectionChanged shows the page.
       get { return _tabSelected; }
-      set { _tabSelected = value; }
+      set { branodexTabBar1.SelectedItem = value.TabItem; }
     }
     [DefaultValue(false)]
     [Description("Determines whether scroll arrows will be displayed and available.")]

@@ -187,9 +187,10 @@ namespace QuasaVan.Tools
       /// <summary>Insert a TabItem into the collection at the specified index</summary>
       public void Insert(int index, TabItem value) 
       {
-         // This places the item at the given index whatever Sorted is and does not subscribe to
-         // its PropertyChange, so changes to such an item raise no TabItemChanged.
+         // This places the item at the given index whatever Sorted is and subscribes to its
+         // PropertyChange as Add does.
          List.Insert(index, value);
+         value.PropertyChange += new PropertyChangeHandler(tabItemPropertyChange);
       }
 
       /// <summary>Returns true if a TabItem is in the collection</summary>
