@@ -1,4 +1,5 @@
 using System;
+using System.Drawing;
 using System.Drawing.Printing;
 using System.Reflection;
 using System.Windows.Forms;
@@ -122,5 +123,48 @@ public class PrintPreviewTests
 			PickerTests.Find<BranodexButton>(again, "btnClose").PerformClick();
 			Assert.False(again.Visible);
 		});
+	}
+
+	// Needs a printer: .ci/printer sets up a CUPS one. The preview draws each page of a three-page
+	// document, the page box stops at the last start page the two-page layout can show, and Print
+	// runs the document again after BeforePrint. Mono's PrintPreviewControl leaves its preview
+	// controller on the document (.NET puts the old one back), so BeforePrint hands the document a
+	// printer's controller, as a program on Mono must; without it Print would preview again.
+	[Fact]
+	public void PreviewsThreePagesThenPrintsThemOnTheCupsPrinter()
+	{
+		Assert.True(PrinterSettings.InstalledPrinters.Count > 0, "No printer installed: the README's test command needs the CUPS printer that .ci/run sets up (.ci/printer).");
+		string log = "";
+		int page = 0;
+		PrintDocument doc = new PrintDocument();
+		doc.BeginPrint += delegate { page = 0; log += doc.PrintController.IsPreview ? "preview;" : "print;"; };
+		doc.PrintPage += delegate(object s, PrintPageEventArgs e)
+		{
+			log += ++page + ";";
+			e.Graphics.DrawString("Page " + page, SystemFonts.DefaultFont, Brushes.Black, e.MarginBounds.Location);
+			e.HasMorePages = page < 3;
+		};
+		doc.EndPrint += delegate { log += "end;"; };
+		BranodexPrintPreviewDialog dlg = new BranodexPrintPreviewDialog();
+		dlg.Document = doc;
+		dlg.PreviewPages = PreviewPages.Two;
+		dlg.BeforePrint += delegate { log += "before;"; doc.PrintController = new StandardPrintController(); };
+		PrintPreviewControl ppc = PickerTests.Find<PrintPreviewControl>(dlg, "printPreviewControl1");
+		NumericUpDown num = PickerTests.Find<NumericUpDown>(dlg, "numPage");
+		PickerTests.RunModal(dlg, delegate
+		{
+			log = "";
+			ppc.Refresh();
+			Assert.Equal("preview;1;2;3;end;", log);
+			num.Value = 2;
+			Assert.Equal(1, ppc.StartPage);
+			num.Value = 3;
+			Assert.Equal(1, ppc.StartPage);
+			Assert.Equal(2, num.Value);
+			log = "";
+			PickerTests.Find<BranodexButton>(dlg, "btnPrint").PerformClick();
+			Assert.False(dlg.Visible);
+		});
+		Assert.Equal("before;print;1;2;3;end;", log);
 	}
 }
