@@ -108,7 +108,7 @@ namespace QuasaVan.Tools
 					IntPtr pti = Marshal.AllocHGlobal(Marshal.SizeOf(ti));
 					if (pti != IntPtr.Zero)
 					{
-						Marshal.StructureToPtr(ti,pti,true);
+						Marshal.StructureToPtr(ti,pti,false);
 						WinApi.SendMessage(Handle,TTM_ADDTOOLW,0,pti);
 						Marshal.FreeHGlobal(pti);
 						WinApi.SendMessage(Handle,WinApi.TTM_SETDELAYTIME,WinApi.TTDT_INITIAL,200);

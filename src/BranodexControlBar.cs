@@ -609,7 +609,7 @@ namespace QuasaVan.Tools
 			for(i=0;i<iCount;i++)
 			{
 				Control c=this.Controls[idx[i]];
-				if(c.Right>iWidth)
+				if(_orientation.Equals(Orientation.Horizontal) ? c.Right>iWidth : c.Bottom>iHeight)
 				{
 					idxDrop=i;
 					break;

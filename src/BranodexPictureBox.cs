@@ -149,12 +149,12 @@ namespace QuasaVan.Tools
         // cut off at the control's edge and a smaller one leaves strips that the fills below
         // cover.
         pevent.Graphics.DrawImageUnscaled(image, rc);
-        // Example: a 40-pixel-tall image in a 96-pixel-tall area leaves a strip that starts at y =
-        // 40, is 56 pixels high and spans the full inner width.
+        // Example: a 40-pixel-tall image in a 96-pixel-tall area at y = 2 leaves a strip that
+        // starts at y = 42, is 56 pixels high and spans the full inner width.
         if (image.Height < rc.Height)
         {
           SolidBrush background = new SolidBrush(BackColor);
-          Rectangle rcBack = new Rectangle(rc.Left, image.Height, rc.Width, rc.Height - image.Height);
+          Rectangle rcBack = new Rectangle(rc.Left, rc.Top + image.Height, rc.Width, rc.Height - image.Height);
           pevent.Graphics.FillRectangle(background, rcBack);
           background.Dispose();
         }
@@ -162,7 +162,7 @@ namespace QuasaVan.Tools
         if (image.Width < rc.Width)
         {
           SolidBrush background = new SolidBrush(BackColor);
-          Rectangle rcBack = new Rectangle(image.Width, rc.Top, rc.Width - image.Width, rc.Height);
+          Rectangle rcBack = new Rectangle(rc.Left + image.Width, rc.Top, rc.Width - image.Width, rc.Height);
           pevent.Graphics.FillRectangle(background, rcBack);
           background.Dispose();
         }
