@@ -264,7 +264,7 @@ public class MenuTests
 		Assert.Equal(new[] { "File", "Tools", "Edit2", "Help2", "Last" }, Texts(main));
 		Assert.Equal(new[] { "Save", "Open" }, Texts(file.MenuCmds));	// Save: Add at 0
 		Assert.Equal(new[] { "Undo", "Edit" }, Texts(main[2].MenuCmds));	// Undo: Add at 0
-		Assert.Same(edit, main[2].MenuCmds[0]);
+		Assert.Same(edit, main[2].MenuCmds[1]);
 
 		ev.Clear();
 		c.Clear();
