@@ -73,6 +73,16 @@ namespace QuasaVan.Tools
 		}
 
 		/// <summary>
+		/// Lets go of the handle before the window is destroyed, as Windows does on WM_NCDESTROY.
+		/// </summary>
+		public override void DestroyHandle()
+		{
+			IntPtr hWnd = Handle;
+			ReleaseHandle();
+			WinApi.DestroyWindow(hWnd);
+		}
+
+		/// <summary>
 		/// Initialize tootip.
 		/// </summary>
 		private void CreateTooltipWindow()
@@ -91,6 +101,7 @@ namespace QuasaVan.Tools
 			else
 			    cp.Style = Methods.UintToInt(WinApi.TTS_NOPREFIX | WinApi.WS_POPUP | WinApi.TTS_ALWAYSTIP);
 			cp.Parent = _control.Handle;
+			cp.Caption = "";
 			CreateHandle(cp);
 
 			WinApi.SetWindowPos(Handle,WinApi.CON_HWNDTOPMOST,0,0,0,0,(WinApi.SWP_NOMOVE | WinApi.SWP_NOSIZE | WinApi.SWP_NOACTIVATE));
@@ -156,7 +167,10 @@ namespace QuasaVan.Tools
 				// The style is applied only by rebuilding the window, so a change before the
 				// window exists takes effect at the next ToolTip assignment.
 				if (Handle!= IntPtr.Zero)
+				{
+					DestroyHandle();
 					CreateTooltipWindow();
+				}
 				return;
 			}
 		}

@@ -593,6 +593,16 @@ namespace QuasaVan.Tools
 			// parent handle can still be reached synchronously.
 			DestroyHandle();
 		}
+
+		/// <summary>
+		/// Lets go of the handle before the window is destroyed, as Windows does on WM_NCDESTROY.
+		/// </summary>
+		public override void DestroyHandle()
+		{
+			IntPtr hWnd = Handle;
+			ReleaseHandle();
+			WinApi.DestroyWindow(hWnd);
+		}
 		
 		/// <summary>
 		/// Paints the face and the grey border. In OfficeXP style it also paints the label strip,
@@ -1406,7 +1416,7 @@ namespace QuasaVan.Tools
 			
 			// If popup menu it too big to hang off bottom horizontally, invert
 			Size s = _pm.Size;
-			Screen screen = Screen.FromHandle(Handle);
+			Screen screen = Screen.FromRectangle(_rectScreen);
 			Rectangle rect = screen.Bounds;
 			bool fMove = false;
 			

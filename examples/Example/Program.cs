@@ -119,11 +119,6 @@ class ExampleForm : Form
 	[STAThread]
 	static void Main()
 	{
-		// Under Mono a pop-up menu or tooltip window can't be destroyed or created (see the
-		// README); the form goes on and the step that failed is written out.
-		Application.ThreadException += delegate(object s, System.Threading.ThreadExceptionEventArgs e) {
-			Console.WriteLine("Not done under Mono: " + e.Exception.Message);
-		};
 		Application.Run(new ExampleForm());
 	}
 }

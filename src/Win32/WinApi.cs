@@ -82,6 +82,8 @@ namespace QuasaVan.Tools.Win32
 		public static extern short GetKeyState(int virtKey);
 		[DllImport("user32.dll")]
 		public static extern bool IsWindow(IntPtr hWnd);
+		[DllImport("user32.dll")]
+		public static extern bool DestroyWindow(IntPtr hWnd);
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern bool ReleaseCapture();
 		[DllImport("User32.dll", CharSet = CharSet.Auto)]

@@ -48,10 +48,18 @@ int GetKeyState(int vk)
 	return (keys & bit) ? -32768 : 0;
 }
 
+static void set_field(void *o, const char *name, int value);	/* below */
+
+/* As on Windows, the capture moves: a Control that held it no longer has Capture, so Mono, which
+ * keeps that flag itself, doesn't end this window's grab when that Control lets go of its own. */
 static H captured;
 H SetCapture(H hWnd)
 {
-	H prev = captured, zero = 0; void *a[] = { &hWnd, &zero };
+	H prev = captured, zero = 0, grab = 0; int confined, area[4];
+	void *a[] = { &hWnd, &zero }, *g[] = { &grab, &confined, area }, *c[] = { &grab };
+	call("XplatUI", "GrabInfo", 3, g, NULL);
+	if (grab && grab != hWnd)
+		set_field(call("Control", "FromHandle", 1, c, NULL), "is_captured", 0);
 	call("XplatUI", "GrabWindow", 2, a, NULL);
 	captured = hWnd;
 	return prev;
@@ -75,7 +83,8 @@ int ShowWindow(H hWnd, int cmd)
 	void *a[] = { &hWnd, &vis, &act };
 	was = callB("IsVisible", 1, a);
 	call("XplatUI", "SetVisible", 3, a, &ok);
-	if (!ok) x11_show(hWnd, vis);
+	if (!ok && x11_show(hWnd, vis))
+		SendMessage(hWnd, 0x18, vis, 0);	/* WM_SHOWWINDOW, which Windows sends and Mono doesn't */
 	return was;
 }
 
@@ -108,8 +117,11 @@ H SetWindowPos(H hWnd, H after, int x, int y, int cx, int cy, unsigned flags)
 	return ok;
 }
 
-/* Mono sends WM_MOUSELEAVE and WM_MOUSEHOVER to every window itself. */
-int TrackMouseEvent(void *tme) { return 1; }
+/* Mono sends WM_MOUSELEAVE itself, and WM_MOUSEHOVER once after the pointer enters a window:
+ * TME_HOVER arms it again for the window (XplatUI.ResetMouseHover). */
+struct tme { int cbSize, dwFlags; H hWnd; int dwHoverTime; };
+int TrackMouseEvent(struct tme *tme)
+{ void *a[] = { &tme->hWnd }; if (tme->dwFlags & 1) call("XplatUI", "ResetMouseHover", 1, a, NULL); return 1; }
 
 /* Mono has no lookup of a window by screen point: NULL, as for a point over no window. */
 H WindowFromPoint(int x, int y) { return 0; }
@@ -139,7 +151,26 @@ static int x11_show(H hWnd, int show)
 	get(o, field(klass(o), "whole_window"), &whole);
 	get(o, field(klass(o), "client_window"), &client);
 	map(dpy, client); map(dpy, whole);
-	((int (*)(void *))dlsym(x11, "XFlush"))(dpy);
-	set(o, field(klass(o), "mapped"), &show);
+	((int (*)(void *, int))dlsym(x11, "XSync"))(dpy, 0);
+	set_field(o, "mapped", show);
 	return 1;
+}
+
+/* Mono destroys the X windows; a bare NativeWindow that has let go of its handle is no Control,
+ * so Mono leaves its Hwnd live, and it is marked zombie here as Mono marks a Control's. */
+int DestroyWindow(H hWnd)
+{
+	int ok; void *a[] = { &hWnd }, *o = call("Hwnd", "ObjectFromHandle", 1, a, NULL);
+	call("XplatUI", "DestroyWindow", 1, a, &ok);
+	if (ok) set_field(o, "zombie", 1);
+	return ok;
+}
+
+/* Sets a bool or int field of a Mono object (its class or a base class). */
+static void set_field(void *o, const char *name, int value)
+{
+	void *(*field)(void *, const char *) = sym("mono_class_get_field_from_name");
+	void (*set)(void *, void *, void *) = sym("mono_field_set_value");
+	void *(*klass)(void *) = sym("mono_object_get_class");
+	if (o && field && set && klass) set(o, field(klass(o), name), &value);
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
@@ -85,7 +86,9 @@ public class ButtonTests
 				"Arrow drop", "&Push click", "Combo drop", "drop menu", "drop closed", "item", "&OK click" }, log);
 			Assert.Equal(DialogResult.OK, r);		// Alt+O: the mnemonic clicked OK, which closed it
 			Assert.Equal(15, arrow.Width);
-			Assert.IsType<InvalidCastException>(Assert.Single(mono));	// PopupMenu.DestroyMe under Mono
+			PopupMenu popup = (PopupMenu)typeof(BranodexContextMenu).GetField("_pm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(drop);
+			Assert.Equal(IntPtr.Zero, popup.Handle);	// the drop menu is destroyed
+			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;
 	}

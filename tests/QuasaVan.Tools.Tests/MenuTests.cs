@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
@@ -9,17 +10,19 @@ using QuasaVan.Tools;
 using QuasaVan.Tools.Win32;
 using Xunit;
 
-// The menu bar, its popups, the context menu and MenuCmdCollection. A popup is a bare NativeWindow:
-// Mono shows it (through the stand-in) and routes its messages, but its DestroyHandle throws
-// InvalidCastException inside Mono, which Mono hands to Application.ThreadException. The tests
-// record that and go on, since the chosen command's message was posted before it.
+// The menu bar, its popups, the context menu and MenuCmdCollection. A popup is a bare NativeWindow
+// that Mono shows, routes and destroys through the Win32 stand-in. The tests record what reaches
+// Application.ThreadException, which must stay empty.
 public class MenuTests
 {
 	[DllImport("libX11.so.6")] static extern IntPtr XOpenDisplay(IntPtr name);
 	[DllImport("libX11.so.6")] static extern int XSetInputFocus(IntPtr d, IntPtr w, int revert, IntPtr time);
 	[DllImport("libX11.so.6")] static extern int XCloseDisplay(IntPtr d);
+	[DllImport("libX11.so.6")] static extern int XFlush(IntPtr d);
+	[DllImport("libXtst.so.6")] static extern int XTestFakeMotionEvent(IntPtr d, int screen, int x, int y, IntPtr delay);
+	[DllImport("libXtst.so.6")] static extern int XTestFakeButtonEvent(IntPtr d, int button, bool press, IntPtr delay);
 
-	const int WM_KEYDOWN = 0x100, WM_SYSKEYDOWN = 0x104, WM_SYSKEYUP = 0x105;
+	const int WM_KEYDOWN = 0x100, WM_KEYUP = 0x101, WM_SYSKEYDOWN = 0x104;
 
 	static bool Pump(Func<bool> done, int ms)
 	{
@@ -45,6 +48,23 @@ public class MenuTests
 		XSetInputFocus(d, f.Handle, 2, IntPtr.Zero);
 		XCloseDisplay(d);
 		Pump(() => Form.ActiveForm == f, 500);
+	}
+
+	// The real pointer (XTest): moves to a screen point, then presses and releases a button there,
+	// as a hand does, with the events between handled; button 0 only moves.
+	static void Pointer(Point p, int button)
+	{
+		IntPtr d = XOpenDisplay(IntPtr.Zero);
+		XTestFakeMotionEvent(d, -1, p.X, p.Y, IntPtr.Zero);
+		XFlush(d);
+		Pump(() => false, 100);
+		for (int i = 0; button > 0 && i < 2; i++)
+		{
+			XTestFakeButtonEvent(d, button, i == 0, IntPtr.Zero);
+			XFlush(d);
+			Pump(() => false, 100);
+		}
+		XCloseDisplay(d);
 	}
 
 	static void Key(Control c, int msg, Keys key)
@@ -94,9 +114,8 @@ public class MenuTests
 			Assert.True(Pump(() => log.Count == 2, 2000));
 			Assert.Equal(new[] { "Help", "Open" }, log);
 			Assert.Null(bar.ChildMenu);
-			// Mono stops in PopupMenu.DestroyMe: NativeWindow.DestroyHandle -> XplatUIX11.DestroyWindow.
-			Assert.IsType<InvalidCastException>(Assert.Single(mono));
-			Assert.Contains("DestroyMe", mono[0].StackTrace);
+			Assert.Equal(IntPtr.Zero, popup.Handle);	// destroyed
+			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;
 	}
@@ -120,12 +139,12 @@ public class MenuTests
 			DalriViaBar bar = Bar(form, 300, file, off, help);
 			Focus(form);
 
-			Key(bar, WM_SYSKEYUP, Keys.Menu);		// Alt alone highlights File
+			Key(bar, WM_KEYUP, Keys.Menu);			// Alt alone (Mono's WM_KEYUP) highlights File
 			Key(bar, WM_KEYDOWN, Keys.Right);		// skips the disabled Off
 			Key(bar, WM_KEYDOWN, Keys.Return);		// Help has no children: clicked
 			Assert.Equal(new[] { "Help" }, log);
 
-			Key(bar, WM_SYSKEYUP, Keys.Menu);
+			Key(bar, WM_KEYUP, Keys.Menu);
 			Key(bar, WM_KEYDOWN, Keys.Escape);		// leaves keyboard mode
 			Key(bar, WM_KEYDOWN, Keys.Return);		// so Enter reaches nothing
 			Key(bar, WM_KEYDOWN, Keys.F5);			// a child's shortcut from anywhere
@@ -138,11 +157,13 @@ public class MenuTests
 			// popup); Enter is forwarded to it as 0x441 and chooses Save.
 			Key(bar, WM_SYSKEYDOWN, Keys.F);
 			Assert.True(Pump(() => bar.ChildMenu != null && bar.ChildMenu.Handle != IntPtr.Zero, 2000));
+			IDalriVia popup = bar.ChildMenu;
 			Pump(() => false, 50);
 			Key(bar, WM_KEYDOWN, Keys.Return);
 			Assert.True(Pump(() => log.Count == 4, 2000));
 			Assert.Equal("Save", log[3]);
-			Assert.IsType<InvalidCastException>(Assert.Single(mono));	// DestroyHandle, as above
+			Assert.Equal(IntPtr.Zero, popup.Handle);
+			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;
 	}
@@ -170,9 +191,90 @@ public class MenuTests
 			// The popup sends 0x443 (Closed) as it closes and has posted 0x440 before, which
 			// comes back 20 ms later as 0x445 and clicks.
 			Assert.Equal(new[] { "popup", "closed", "Copy" }, log);
-			Assert.IsType<InvalidCastException>(Assert.Single(mono));	// PopupMenu.DestroyMe
+			Assert.Equal(IntPtr.Zero, Popup(menu).Handle);
 			Key(form, WM_KEYDOWN, Keys.Down);		// the filter has gone with Closed
 			Assert.Equal(3, log.Count);
+			menu.Show(form.PointToScreen(new Point(10, 10)));	// and shows again
+			Key(form, WM_KEYDOWN, Keys.Down);
+			Key(form, WM_KEYDOWN, Keys.Down);
+			Key(form, WM_KEYDOWN, Keys.Return);
+			Assert.True(Pump(() => log.Count == 6, 2000));
+			Assert.Equal(new[] { "popup", "closed", "Cut" }, log.GetRange(3, 3));
+			Assert.Empty(mono);
+		}
+		Application.ThreadException -= h;
+	}
+
+	static PopupMenu Popup(BranodexContextMenu menu)
+	{
+		return (PopupMenu)typeof(BranodexContextMenu).GetField("_pm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
+	}
+
+	[Fact]
+	public void SubmenuOpensOnHoverAndItsCommandIsClicked()
+	{
+		List<string> log = new List<string>();
+		List<Exception> mono = new List<Exception>();
+		ThreadExceptionEventHandler h = (s, e) => mono.Add(e.Exception);
+		Application.ThreadException += h;
+		using (Form form = new Form())
+		{
+			MenuCmd file = Cmd("&File", log), more = Cmd("&More", log);
+			more.MenuCmds.AddRange(new MenuCmd[] { Cmd("&Deep", log), Cmd("D&eeper", log) });
+			file.MenuCmds.AddRange(new MenuCmd[] { Cmd("&New", log), more });
+			DalriViaBar bar = Bar(form, 300, file);
+			Pointer(bar.PointToScreen(new Point(10, 5)), 1);
+			Assert.True(Pump(() => bar.ChildMenu != null && bar.ChildMenu.Handle != IntPtr.Zero, 2000));
+			PopupMenu popup = (PopupMenu)bar.ChildMenu;
+			Point row = popup.PointToScreen(new Point(40, 10));
+			Pointer(row, 0);						// rests on New, then on More: hovering
+			Pump(() => false, 1000);				// each row is heard afresh
+			Pointer(new Point(row.X, row.Y + 20), 0);
+			Assert.True(Pump(() => popup.ChildMenu != null && popup.ChildMenu.Handle != IntPtr.Zero, 2000));
+			PopupMenu sub = (PopupMenu)popup.ChildMenu;
+			Pointer(sub.PointToScreen(new Point(40, 32)), 1);	// Deeper, the second row
+			Assert.True(Pump(() => log.Count == 1, 2000));
+			Assert.Equal("Deeper", log[0]);
+			Assert.Equal(IntPtr.Zero, sub.Handle);
+			Assert.True(Pump(() => popup.Handle == IntPtr.Zero, 2000));
+			Assert.Empty(mono);
+		}
+		Application.ThreadException -= h;
+	}
+
+	[Fact]
+	public void AClickOutsideClosesADropDownAndAContextMenuShownOnMouseUp()
+	{
+		List<string> log = new List<string>();
+		List<Exception> mono = new List<Exception>();
+		ThreadExceptionEventHandler h = (s, e) => mono.Add(e.Exception);
+		Application.ThreadException += h;
+		using (Form form = new Form())
+		using (BranodexContextMenu menu = new BranodexContextMenu())
+		{
+			form.ClientSize = new Size(300, 200);
+			MenuCmd file = Cmd("&File", log);
+			file.MenuCmds.Add(Cmd("&New", log));
+			DalriViaBar bar = Bar(form, 300, file);
+			Pointer(bar.PointToScreen(new Point(10, 5)), 1);
+			Assert.True(Pump(() => bar.ChildMenu != null && bar.ChildMenu.Handle != IntPtr.Zero, 2000));
+			IDalriVia popup = bar.ChildMenu;
+			Point outside = form.PointToScreen(new Point(250, 150));
+			Pointer(outside, 1);
+			Assert.True(Pump(() => popup.Handle == IntPtr.Zero, 2000));
+			Assert.Null(bar.ChildMenu);
+
+			// As programs do, a right button's release shows the menu; the control that had the
+			// mouse lets go of it after that, and the menu keeps it.
+			menu.MenuCmds.Add(Cmd("&Copy", log));
+			menu.Closed += s => log.Add("closed");
+			form.MouseUp += (s, e) => { if (e.Button == MouseButtons.Right) menu.Show(Cursor.Position); };
+			Pointer(form.PointToScreen(new Point(100, 100)), 3);
+			Assert.True(Pump(() => Popup(menu).Handle != IntPtr.Zero, 2000));
+			Pointer(outside, 1);
+			Assert.True(Pump(() => Popup(menu).Handle == IntPtr.Zero, 2000));
+			Assert.Equal(new[] { "closed" }, log);
+			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;
 	}

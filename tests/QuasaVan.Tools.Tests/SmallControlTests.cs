@@ -236,22 +236,28 @@ public class SmallControlTests
 	}
 
 	[Fact]
-	public void AlraTroBuildsAWindowOnlyForTextAndMonoStopsAtCreateHandle()
+	public void AlraTroBuildsAWindowForTextAndDestroysItWhenTheTextOrStyleChanges()
 	{
 		Button target = new Button();
 		Form f = Host(target);
-		AlraTro none = new AlraTro(target, "", true);
-		Assert.False(none.IsValid);
-		Assert.Equal(IntPtr.Zero, none.Handle);
-		none.UseBalloon = false;
-		Assert.Equal(IntPtr.Zero, none.Handle);
-		// Text makes it build the tooltip window. Mono's X11 driver sets the window title from
-		// CreateParams.Caption, which AlraTro leaves null: CreateHandle throws before any tool is added.
-		Exception e = Record.Exception(() => none.ToolTip = "tip");
-		Assert.IsType<ArgumentNullException>(e);
-		Assert.Contains("NativeWindow.CreateHandle", e.StackTrace);
-		Assert.Contains("AlraTro.CreateTooltipWindow", e.StackTrace);
-		Assert.Equal(IntPtr.Zero, none.Handle);
+		AlraTro tip = new AlraTro(target, "", true);
+		Assert.False(tip.IsValid);
+		Assert.Equal(IntPtr.Zero, tip.Handle);
+		tip.UseBalloon = false;
+		Assert.Equal(IntPtr.Zero, tip.Handle);
+		tip.ToolTip = "tip";						// builds the window and adds the control as its tool
+		Assert.True(tip.IsValid);
+		IntPtr first = tip.Handle;
+		Assert.NotEqual(IntPtr.Zero, first);
+		tip.ToolTip = "other";						// a new window in place of the old
+		IntPtr second = tip.Handle;
+		Assert.NotEqual(first, second);
+		Assert.Null(NativeWindow.FromHandle(first));
+		tip.UseBalloon = true;						// and for a new style
+		Assert.NotEqual(second, tip.Handle);
+		Assert.Null(NativeWindow.FromHandle(second));
+		tip.ToolTip = "";
+		Assert.Equal(IntPtr.Zero, tip.Handle);
 		f.Close();
 	}
 }
