@@ -82,5 +82,13 @@ namespace QuasaVan.Tools {
 			return base.Add(column);
 		}
 
+		/// <summary>
+		/// Every insert, also IList.Add as the column editor makes it, gives the column its owner and index.
+		/// </summary>
+		protected override void OnInsertComplete(int index, object value) {
+			((BranodexGridColumn)value).Parent = this;
+			((BranodexGridColumn)value).Index = index;
+		}
+
 	}
 }

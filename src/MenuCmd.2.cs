@@ -95,6 +95,8 @@ namespace QuasaVan.Tools
     /// </summary>
     protected override void OnClear()
     {
+      // Unhooks every item, so one re-added by Sort is not heard twice.
+      foreach (MenuCmd mc in List) mc.PropertyChange -= new PropertyChangeHandler(menuCmdPropertyChange);
       if (this.Clearing != null) this.Clearing(this);
     }
 

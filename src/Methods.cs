@@ -295,16 +295,16 @@ public class Methods
 		// Delete files and directories in the destination that are not in the source
 		if (deleteOrphans)
 		{
-			// Both listings are cut to bare names by removing the folder path plus one separator,
-			// so names can be compared across the two trees with an exact string match.
+			// Both listings are cut to bare names, so names can be compared across the two trees
+			// with an exact string match.
 			string[] srcFileList = Directory.GetFiles(srcDirInfo.FullName);
 			string[] destFileList = Directory.GetFiles(destDirInfo.FullName);
 
 			for(int i = 0; i < srcFileList.Length; i++) 
-				srcFileList[i] = srcFileList[i].Substring(srcDirInfo.FullName.Length + 1);
+				srcFileList[i] = Path.GetFileName(srcFileList[i]);
 						
 			for(int i = 0; i < destFileList.Length; i++) 
-				destFileList[i] = destFileList[i].Substring(destDirInfo.FullName.Length + 1);
+				destFileList[i] = Path.GetFileName(destFileList[i]);
 
 
 			foreach (string destFile in destFileList)
@@ -336,10 +336,10 @@ public class Methods
 				string[] destDirList = Directory.GetDirectories(destDirInfo.FullName);
 
 				for(int i = 0; i < srcDirList.Length; i++) 
-					srcDirList[i] = srcDirList[i].Substring(srcDirInfo.FullName.Length + 1);
+					srcDirList[i] = Path.GetFileName(srcDirList[i]);
 						
 				for(int i = 0; i < destDirList.Length; i++) 
-					destDirList[i] = destDirList[i].Substring(destDirInfo.FullName.Length + 1);
+					destDirList[i] = Path.GetFileName(destDirList[i]);
 
 
 				foreach (string destSubDir in destDirList)
@@ -364,15 +364,14 @@ public class Methods
 
 
 
-		// Subfolder paths are built from the caller's strings by swapping the source prefix:
-		// srcDir "C:\a" and dir "C:\a\x" give destDir + "\x". On failure, error holds that
-		// subfolder call's message.
+		// Each subfolder's name is joined to the caller's destDir: dir "C:\a\x" gives
+		// destDir\x. On failure, error holds that subfolder call's message.
 		if (includeSubDirs)
 		{
 			string[] dirList = Directory.GetDirectories(srcDir);
 			foreach (string dir in dirList)
 			{
-				string destDirPath = destDir + dir.Substring(srcDir.Length);
+				string destDirPath = Path.Combine(destDir, Path.GetFileName(dir));
 				if (!QuasaVan.Tools.Methods.CopyDirectory(dir, destDirPath, flags, out error)) return false;
 			}
 		}
@@ -1142,11 +1141,12 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 						}
 						else if(strValue.StartsWith("\""))
 						{
-							// The surrounding quotes are removed and the \\ and \" escapes written
-							// by SerializeRegistryString are undone.
+							// The surrounding quotes are removed and the \\, \" and \' escapes
+							// written by SerializeRegistryString are undone.
 							strValue = strValue.Substring(1, strValue.Length - 2);
 							strValue = strValue.Replace(@"\\",@"\");
 							strValue = strValue.Replace(@"\""","\"");
+							strValue = strValue.Replace(@"\'","'");
 							reg.SetValue(strKey, strValue);
 						}
 					}

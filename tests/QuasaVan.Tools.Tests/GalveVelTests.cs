@@ -67,6 +67,34 @@ public class GalveVelTests
 	}
 
 	[Fact]
+	public void MenuBarShowsItsTextOnScreenInALargerSkinFont()
+	{
+		Form f = new Form();
+		DalriViaBar bar = new DalriViaBar();
+		bar.Width = 200;
+		f.Controls.Add(bar);
+		bar.MenuCmds.Add(new MenuCmd("File"));
+		f.Show();
+		Application.DoEvents();
+		GalveVel skin = new GalveVel();
+		skin.TextFont = new Font(FontFamily.GenericSansSerif, 16f);
+		bar.GalveVel = skin;
+		Application.DoEvents();
+		// Read from the screen: DrawToBitmap would paint again, the skin then in place.
+		Rectangle r = bar.RectangleToScreen(bar.ClientRectangle);
+		int dark = 0;
+		using (Bitmap b = new Bitmap(r.Width, r.Height))
+		{
+			using (Graphics g = Graphics.FromImage(b)) g.CopyFromScreen(r.Location, Point.Empty, r.Size);
+			for (int x = 0; x < r.Width; x++)
+				for (int y = 0; y < r.Height; y++)
+					if (b.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
+		}
+		f.Close();
+		Assert.True(dark > 100, dark + " dark pixels");	// "File" in 16 pt: about 180
+	}
+
+	[Fact]
 	public void CloneCopiesEveryValue()
 	{
 		GalveVel skin = new GalveVel();

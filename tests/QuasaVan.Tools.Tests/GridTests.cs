@@ -269,6 +269,7 @@ public class GridTests
 	class ColumnsEditor : BranodexGridColumnsEditor
 	{
 		public object Make() { return CreateInstance(CollectionItemType); }
+		public object Set(object c, object[] items) { return SetItems(c, items); }
 	}
 
 	[Fact]
@@ -281,5 +282,11 @@ public class GridTests
 		InstanceDescriptor d = (InstanceDescriptor)conv.ConvertTo(made, typeof(InstanceDescriptor));
 		Assert.IsType<BranodexGridColumn>(d.Invoke());
 		Assert.False(d.IsComplete);
+		// The editor puts its columns in through IList.Add.
+		BranodexGridView grid = new BranodexGridView();
+		ColumnsEditor ed = new ColumnsEditor();
+		ed.Set(grid.Columns, new object[] { made, ed.Make() });
+		Assert.Equal(1, grid.Columns[1].Index);
+		Assert.Same(grid, grid.Columns[1].BranodexGridView);
 	}
 }

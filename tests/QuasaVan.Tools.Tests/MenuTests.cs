@@ -271,6 +271,20 @@ public class MenuTests
 		Assert.Equal(new[] { "clearing 3", "cleared 0" }, ev);
 	}
 
+	[Fact]
+	public void SortedCollectionRaisesOneChangePerEditAfterSort()
+	{
+		MenuCmdCollection c = new MenuCmdCollection();
+		c.Sorted = true;
+		MenuCmd b = new MenuCmd("B");
+		c.AddRange(new[] { b, new MenuCmd("A") });
+		c.Sort();
+		int n = 0;
+		c.MenuCmdChanged += (s, a) => n++;
+		b.Checked = true;
+		Assert.Equal(1, n);
+	}
+
 	static MenuCmd Merge(string text, MenuMergeType type, int index)
 	{
 		MenuCmd mc = new MenuCmd(text);

@@ -30,7 +30,7 @@ public class MethodsTests : IDisposable
 		return Directory.GetFileSystemEntries(dir, "*", SearchOption.AllDirectories).Select(p => p.Substring(dir.Length + 1)).OrderBy(p => p).ToArray();
 	}
 
-	// The copy tests see paths joined with '\' only when run without MONO_IOMAP (build.sh exports it).
+	// The copy tests see paths joined with '\' only when run without MONO_IOMAP, as build.sh runs them.
 	[Fact]
 	public void CloneDirectoryMirrorsAFolderTree()
 	{
@@ -42,6 +42,9 @@ public class MethodsTests : IDisposable
 		Assert.Null(error);
 		Assert.Equal(Tree(src), Tree(dest));
 		Assert.Equal(new string('x', 10), File.ReadAllText(Path.Combine(dest, "a.txt")));
+		string d2 = Path.Combine(_dir, "d2");	// a source ending in a separator, as the file picker's Path
+		Assert.True(Methods.CloneDirectory(src + Path.DirectorySeparatorChar, d2, out error));
+		Assert.Equal(Tree(src), Tree(d2));
 		bool larger;
 		Assert.Equal(60, Methods.GetFolderSize(dest, long.MaxValue, true, out larger));
 		Assert.False(larger);
@@ -146,7 +149,7 @@ public class MethodsTests : IDisposable
 		string name = @"Software\QuasaVanTest" + Guid.NewGuid().ToString("N"), file = Write("reg.txt", 0);
 		using (RegistryKey key = Registry.CurrentUser.CreateSubKey(name))
 		{
-			key.SetValue("Path", @"C:\a""b");
+			key.SetValue("Path", @"C:\a""b's");
 			key.SetValue("Count", 31);
 			using (RegistryKey sub = key.CreateSubKey("Child")) sub.SetValue("Name", "x");
 			Assert.True(Methods.SerializeRegistry(file, key));
@@ -156,7 +159,7 @@ public class MethodsTests : IDisposable
 		Assert.True(Methods.LoadRegistry(file));
 		using (RegistryKey key = Registry.CurrentUser.OpenSubKey(name))
 		{
-			Assert.Equal(@"C:\a""b", key.GetValue("Path"));
+			Assert.Equal(@"C:\a""b's", key.GetValue("Path"));
 			Assert.Equal(31, key.GetValue("Count"));
 			Assert.Equal("x", key.OpenSubKey("Child").GetValue("Name"));
 		}
