@@ -1,13 +1,15 @@
 /*
  * Stand-in for the BASS audio library's .NET wrapper (Bass.Net 2.x, Un4seen.Bass) and its WMA
  * add-on (Un4seen.Bass.AddOn.Wma). It is NOT the real library: only the members QuasaVan.Tools
- * calls, written from the caller. A plain device with no sound, threads or timers: recording hands
- * a few blocks of silent 16-bit PCM to the RECORDPROC inside BASS_RecordStart, on the caller's
- * thread; the "WMA encoder" passes PCM through in a RIFF/WAVE container. Failures return 0/false/-1
- * and set the code BASS_ErrorGetCode returns.
+ * calls, written from the caller. A plain device with no sound and no threads or timers, only a
+ * clock: a playing channel's position follows the time played; recording hands the RECORDPROC the
+ * 100 ms blocks of silent 16-bit PCM due for the time recorded when it is stopped or freed, on the
+ * caller's thread; the "WMA encoder" passes PCM through in a RIFF/WAVE container. Failures return
+ * 0/false/-1 and set the code BASS_ErrorGetCode returns.
  */
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -30,8 +32,15 @@ namespace Un4seen.Bass
         const int DefaultBytesPerSec = 44100 * 2 * 2;    // non-WAV files: 44.1 kHz 16-bit stereo
         static readonly string[] Inputs = { "Microphone", "Line In" };
 
-        class Channel { public long Length, Pos; public int State, BytesPerSec; public bool Record; }
+        // Pos: the position, as of Since on the clock while playing; Sent: bytes recorded and handed
+        // to Proc, in blocks of Block bytes (100 ms).
+        class Channel
+        {
+            public long Length, Pos, Sent; public int State, BytesPerSec, Block, User; public bool Record;
+            public TimeSpan Since; public RECORDPROC Proc;
+        }
         static readonly Dictionary<int, Channel> channels = new Dictionary<int, Channel>();
+        static readonly Stopwatch clock = Stopwatch.StartNew();
         static int nextHandle = 0x10000, error;
         static bool inited, recInited;
 
@@ -68,6 +77,7 @@ namespace Un4seen.Bass
         public static bool BASS_RecordFree()
         {
             if (!recInited) return Fail(ERR_INIT);
+            foreach (var h in new List<int>(channels.Keys)) if (channels[h].Record) Deliver(h);
             FreeAll(true);
             recInited = false;
             return Ok();
@@ -91,29 +101,34 @@ namespace Un4seen.Bass
             return input < 0 || input >= Inputs.Length ? Fail(ERR_ILLPARAM) : Ok();
         }
 
-        // Starts recording and at once hands proc 4 blocks of 100 ms of silence (16-bit PCM).
-        // A false return from proc stops and frees the channel.
+        // Starts recording 16-bit PCM; the blocks of silence are handed to proc by Deliver.
         public static int BASS_RecordStart(int freq, int chans, int flags, RECORDPROC proc, int user)
         {
             if (!recInited) { Fail(ERR_INIT); return 0; }
             if (freq <= 0 || chans <= 0) { Fail(ERR_ILLPARAM); return 0; }
-            var c = new Channel { Record = true, State = PLAYING, BytesPerSec = freq * chans * 2, Length = -1 };
+            var c = new Channel { Record = true, State = PLAYING, BytesPerSec = freq * chans * 2, Length = -1,
+                Block = freq / 10 * chans * 2, Since = clock.Elapsed, Proc = proc, User = user };
             int h = nextHandle++;
             channels[h] = c;
-            int block = c.BytesPerSec / 10 / (chans * 2) * (chans * 2);
-            var data = new byte[block];
+            return Ok(h);
+        }
+
+        // Hands proc the blocks of 100 ms of silence recorded and not yet handed. A false return
+        // from proc stops and frees the channel.
+        static void Deliver(int h)
+        {
+            var c = channels[h];
+            var data = new byte[c.Block];
             var pin = GCHandle.Alloc(data, GCHandleType.Pinned);
             try
             {
-                for (int i = 0; i < 4 && proc != null && c.State == PLAYING; i++)
+                while (c.Proc != null && c.Sent + c.Block <= Position(c))
                 {
-                    c.Pos += block;
-                    if (!proc(h, pin.AddrOfPinnedObject(), block, user)) channels.Remove(h);
-                    if (!channels.ContainsKey(h)) break;
+                    c.Sent += c.Block;
+                    if (!c.Proc(h, pin.AddrOfPinnedObject(), c.Block, c.User)) { channels.Remove(h); break; }
                 }
             }
             finally { pin.Free(); }
-            return Ok(h);
         }
 
         // Length from the file: a WAV's data chunk at its byte rate, else the file size.
@@ -168,14 +183,23 @@ namespace Un4seen.Bass
             return true;
         }
 
-        // No clock: a playing stream stays playing, at its position, until a call changes it.
+        // A playing stream stays playing until a call changes it; its position moves with the clock.
         public static bool BASS_ChannelPlay(int handle, bool restart)
         {
             var c = Get(handle);
             if (c == null) return false;
-            if (restart) c.Pos = 0;
+            c.Pos = restart ? 0 : Position(c);
+            c.Since = clock.Elapsed;
             c.State = PLAYING;
             return true;
+        }
+
+        // Where the channel started plus the time played since, at its bytes per second, up to its length.
+        static long Position(Channel c)
+        {
+            if (c.State != PLAYING) return c.Pos;
+            long pos = c.Pos + (long)((clock.Elapsed - c.Since).TotalSeconds * c.BytesPerSec);
+            return c.Length < 0 ? pos : Math.Min(pos, c.Length);
         }
 
         public static bool BASS_ChannelPause(int handle)
@@ -183,15 +207,18 @@ namespace Un4seen.Bass
             var c = Get(handle);
             if (c == null) return false;
             if (c.State != PLAYING) return Fail(c.State == PAUSED ? ERR_ALREADY : ERR_NOPLAY);
+            c.Pos = Position(c);
             c.State = PAUSED;
             return true;
         }
 
-        // Stopping a recording channel frees it, as with BASS.
+        // Stopping a recording channel hands over what it recorded, then frees it, as with BASS.
         public static bool BASS_ChannelStop(int handle)
         {
             var c = Get(handle);
             if (c == null) return false;
+            if (c.Record) Deliver(handle);
+            c.Pos = Position(c);
             c.State = STOPPED;
             if (c.Record) channels.Remove(handle);
             return true;
@@ -206,7 +233,7 @@ namespace Un4seen.Bass
             return c.Length;
         }
 
-        public static long BASS_ChannelGetPosition(int handle) { var c = Get(handle); return c == null ? -1 : c.Pos; }
+        public static long BASS_ChannelGetPosition(int handle) { var c = Get(handle); return c == null ? -1 : Position(c); }
 
         public static float BASS_ChannelBytes2Seconds(int handle, long pos)
         {

@@ -175,7 +175,7 @@ public class MethodsTests : IDisposable
 		Assert.Null(Methods.GetLargelIcon(new FileInfo(file)));
 		Assert.Null(Methods.GetSmallIcon(IntPtr.Zero));
 		Assert.Null(Methods.IconToImage(null));
-		Assert.Equal("", Methods.GetDefaultPrinterName());
+		Assert.Equal(new System.Drawing.Printing.PrinterSettings().PrinterName, Methods.GetDefaultPrinterName()); // CUPS's default
 		System.Windows.Forms.ImageList strip = Methods.LoadImageStrip(typeof(Methods), "QuasaVan.Tools.Resources.ImagesBranodexTabBar.bmp", 12, true, Color.Magenta);
 		Assert.Equal(5, strip.Images.Count);
 		Assert.Equal(new Size(12, 12), strip.ImageSize);

@@ -58,11 +58,13 @@ public class MultiMediaTests : IDisposable
 		while (DateTime.Now < end && !done()) { Application.DoEvents(); Thread.Sleep(10); }
 	}
 
-	// The 44-byte header must describe 44.1 kHz 16-bit stereo PCM and the bytes that follow it.
-	static void AssertWav(string path, int dataBytes)
+	// The 44-byte header must describe 44.1 kHz 16-bit stereo PCM and the bytes that follow it, the
+	// stand-in's whole blocks of 0.1 s (17,640 bytes); returns how many.
+	static int AssertWav(string path)
 	{
 		byte[] b = File.ReadAllBytes(path);
-		Assert.Equal(44 + dataBytes, b.Length);
+		int dataBytes = b.Length - 44;
+		Assert.Equal(0, dataBytes % 17640);
 		Assert.Equal("RIFF", Encoding.ASCII.GetString(b, 0, 4));
 		Assert.Equal(b.Length - 8, BitConverter.ToInt32(b, 4));
 		Assert.Equal("WAVEfmt ", Encoding.ASCII.GetString(b, 8, 8));
@@ -70,6 +72,7 @@ public class MultiMediaTests : IDisposable
 			BitConverter.ToInt16(b, 22), BitConverter.ToInt32(b, 24), BitConverter.ToInt32(b, 28), BitConverter.ToInt16(b, 32), BitConverter.ToInt16(b, 34) });
 		Assert.Equal("data", Encoding.ASCII.GetString(b, 36, 4));
 		Assert.Equal(dataBytes, BitConverter.ToInt32(b, 40));
+		return dataBytes / 17640;
 	}
 
 	[Fact]
@@ -129,14 +132,19 @@ public class MultiMediaTests : IDisposable
 		Assert.True(mm.Play(file) > 0);
 		Assert.Equal(0, mm.Play(file)); // busy
 		Assert.False(mm.ResumePlay());
+		Thread.Sleep(1000);
 		Assert.True(mm.PausePlay());
+		long paused = mm.PlayPosition; // 1 s or a little more in, and there it stays
+		Assert.InRange(paused, 176400, 352800);
 		Assert.Equal(ChannelState.Paused, mm.PlayState);
 		Assert.False(mm.PausePlay());
+		Pump(200, () => false);
+		Assert.Equal(paused, mm.PlayPosition);
 		Assert.True(mm.ResumePlay());
-		// The resumed play's timer counts the time left (2 s), so it does not end the play early.
+		// The resumed play's timer counts the time left (under 1 s, + 0.3 s): the play ends then.
 		Pump(800, () => false);
 		Assert.Equal(ChannelState.Playing, mm.PlayState);
-		Assert.True(mm.StopPlay());
+		Pump(1100, () => mm.PlayState == ChannelState.Stopped);
 		Assert.Equal(ChannelState.Stopped, mm.PlayState);
 		Assert.Equal(0, mm.PlayLength);
 		Assert.False(mm.StopPlay());
@@ -148,7 +156,7 @@ public class MultiMediaTests : IDisposable
 		Assert.Equal(-1, mm.Play(Path.Combine(dir, "none.wav")));
 		close.Dispose();
 		Assert.True(mm.Play(file) > 0);
-		mm.StopPlay();
+		Assert.True(mm.StopPlay());
 		mm.Dispose();
 	}
 
@@ -158,13 +166,16 @@ public class MultiMediaTests : IDisposable
 		string file = Path.Combine(dir, "take.wav");
 		File.WriteAllText(file, "older take");
 		MultiMedia mm = new MultiMedia();
+		System.Diagnostics.Stopwatch took = System.Diagnostics.Stopwatch.StartNew();
 		Assert.True(mm.Record(file) != 0);
 		Assert.Equal(ChannelState.Playing, mm.RecordState);
 		Assert.True(File.Exists(file + ".tmp"));
 		Assert.Equal("older take", File.ReadAllText(file)); // kept until the recording is done
+		Thread.Sleep(500);
 		Assert.True(mm.StopRecord());
+		took.Stop();
 		Assert.False(File.Exists(file + ".tmp"));
-		AssertWav(file, 4 * 17640); // the stand-in records 4 blocks of 0.1 s
+		Assert.InRange(AssertWav(file), 5, took.ElapsedMilliseconds / 100); // as long as the recording
 		mm.Dispose();
 	}
 
@@ -188,14 +199,14 @@ public class MultiMediaTests : IDisposable
 		Assert.False(mm.RecordToTemp);
 		Assert.True(mm.StopRecord());
 		Assert.False(mm.StopRecord());
-		AssertWav(file, 4 * 17640);
+		AssertWav(file);
 
 		// Without WMA support (no wmvcore.dll in a system folder) a ".wma" name gets WAV data.
 		Assert.False(mm.WmaSupport);
 		string wma = Path.Combine(dir, "take.wma");
 		Assert.True(mm.Record(wma) != 0);
 		Assert.True(mm.StopRecord());
-		AssertWav(wma, 4 * 17640);
+		AssertWav(wma);
 		mm.Dispose();
 	}
 
@@ -214,10 +225,10 @@ public class MultiMediaTests : IDisposable
 			Assert.True(mm.Record(file) != 0);
 			Assert.True(mm.StopRecord()); // EncodeClose: final header, then "done" closes and renames
 			Assert.False(File.Exists(file + ".tmp"));
-			AssertWav(file, 4 * 17640);
+			AssertWav(file);
 			Assert.True(mm.Record(file) != 0); // the encoder state was cleared for the next one
 			Assert.True(mm.StopRecord());
-			AssertWav(file, 4 * 17640);
+			AssertWav(file);
 		}
 		finally { supported.SetValue(null, false); }
 		mm.Dispose();
