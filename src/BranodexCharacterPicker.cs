@@ -80,7 +80,7 @@ namespace QuasaVan.Tools
 			// frameChars
 			// 
 			this.frameChars.BackColor = System.Drawing.Color.White;
-			this.frameChars.CaptureArrowKeys = false;
+			this.frameChars.CaptureArrowKeys = true;
 			this.frameChars.Font = new System.Drawing.Font("Wingdings", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World, ((System.Byte)(2)));
 			this.frameChars.Image = null;
 			this.frameChars.Location = new System.Drawing.Point(4, 36);
@@ -156,9 +156,9 @@ namespace QuasaVan.Tools
 			// BranodexCharacterPicker
 			// 
 			this.AcceptButton = this.btnOk;
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
 			this.AutoScaleBaseSize = new System.Drawing.Size(6, 15);
 			this.CancelButton = this.btnCancel;
-			this.ClientSize = new System.Drawing.Size(456, 412);
 			this.ControlBox = false;
 			this.Controls.Add(this.labelCharCode);
 			this.Controls.Add(this.btnCancel);
@@ -169,6 +169,7 @@ namespace QuasaVan.Tools
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.Name = "BranodexCharacterPicker";
 			this.Text = "Character Picker";
+			this.ClientSize = new System.Drawing.Size(456, 412);
 			this.Load += new System.EventHandler(this.formLoaded);
 			this.ResumeLayout(false);
 		}

@@ -591,6 +591,7 @@ namespace QuasaVan.Tools
          this.pictCustomSwatches.Size = new System.Drawing.Size(200, 40);
          this.pictCustomSwatches.TabIndex = 18;
          this.pictCustomSwatches.Enter += new System.EventHandler(this.pickCustomSwatchesEnter);
+         this.pictCustomSwatches.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictCustomSwatchesMouseUp);
          this.pictCustomSwatches.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pictCustomSwatchesMouseUp);
          this.pictCustomSwatches.KeyDown += new System.Windows.Forms.KeyEventHandler(this.pictCustomSwatchesKeyDown);
          this.pictCustomSwatches.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pictCustomSwatchesMouseMove);
@@ -754,6 +755,7 @@ namespace QuasaVan.Tools
          this.pictColorSwatches.TabIndex = 0;
          this.toolTipSwatches.SetToolTip(this.pictColorSwatches, "abc");
          this.pictColorSwatches.Enter += new System.EventHandler(this.pictColorSwatchesEnter);
+         this.pictColorSwatches.MouseDown += new System.Windows.Forms.MouseEventHandler(this.pictColorSwatchesMouseUp);
          this.pictColorSwatches.MouseUp += new System.Windows.Forms.MouseEventHandler(this.pictColorSwatchesMouseUp);
          this.pictColorSwatches.KeyDown += new System.Windows.Forms.KeyEventHandler(this.pictColorSwatchesKeyDown);
          this.pictColorSwatches.MouseMove += new System.Windows.Forms.MouseEventHandler(this.pictColorSwatchesMouseMove);
@@ -1850,6 +1852,7 @@ namespace QuasaVan.Tools
       /// </summary>
       private void pictCustomSwatchesMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
       {
+         pictCustomSwatches.Capture = false;	/* Mono may lose the release: Enter recreates the panel */
          if ((e.X < 0) || (e.X >= pictCustomSwatches.Width) || (e.Y < 0) || (e.Y >= pictColorSwatches.Height))
          {	/* lose focus if up takes us off the control. */
             if (customWellFocused >= 0)
@@ -2270,6 +2273,7 @@ namespace QuasaVan.Tools
       /// </summary>
       private void pictColorSwatchesMouseUp(object sender, System.Windows.Forms.MouseEventArgs e)
       {
+         pictColorSwatches.Capture = false;	/* Mono may lose the release: Enter recreates the panel */
          if ((e.X < 0) || (e.X >= pictColorSwatches.Width) || (e.Y < 0) || (e.Y >= pictColorSwatches.Height))
          {	/* lose focus if up takes us off the control. */
             if (wellFocused >= 0)

@@ -23,13 +23,13 @@ namespace QuasaVan.Tools
 	public class BranodexFolderPicker : System.Windows.Forms.Form
 	{
 		/// <summary>
-		/// Read only in the OK handler; when false, an empty tree path is accepted.
+		/// Read only in the OK handler; when false, an empty path is accepted.
 		/// </summary>
 		bool  _fCheckValidPath = true;
 		bool  _fShowFiles = false;
 		bool  _fShowFilePane = true;
 		/// <summary>
-		/// Compared case-insensitively with the tree path on OK; the empty string turns that check
+		/// Compared case-insensitively with Path on OK; the empty string turns that check
 		/// off.
 		/// </summary>
 		string  _excludePath = "";
@@ -336,15 +336,15 @@ namespace QuasaVan.Tools
 
 		private void btnOkClick(object sender, System.EventArgs e)
 		{
-			// With the check on, an empty tree path is refused, the message quotes the selected
+			// With the check on, an empty path is refused, the message quotes the selected
 			// node's text, and the dialog stays open.
-			if(_fCheckValidPath && branodexFolderView1.Path.Equals(""))
+			if(_fCheckValidPath && _selectedPath.Equals(""))
 			{
 				Methods.MessageBox (string.Format(STR_NOPATH, (branodexFolderView1.SelectedNode as FOVTreeNode).Text), STR_NOPATH_TITLE, MessageBoxButtons.OK, _skin);
 				return;
 			}
 			// Both sides are lowercased, so an ExcludePath of "C:\Temp" also rejects "c:\temp".
-			if(!_excludePath.Equals("") && branodexFolderView1.Path.ToLower().Equals(_excludePath.ToLower()))
+			if(!_excludePath.Equals("") && _selectedPath.ToLower().Equals(_excludePath.ToLower()))
 			{
 				Methods.MessageBox (STR_SELECTANOTHER, STR_SELECTANOTHER_TITLE, MessageBoxButtons.OK, _skin);
 				return;

@@ -167,6 +167,24 @@ public class FileDialogTests : IDisposable
 	}
 
 	[Fact]
+	public void FolderPickerRefusesAnExcludedFolderPickedInTheFilePane()
+	{
+		BranodexFolderPicker picker = new BranodexFolderPicker();
+		picker.Path = _dir;
+		picker.ExcludePath = _sub;
+		DialogResult result = Run(picker, () =>
+		{
+			Find<BranodexFileView>(picker, "branodexFileView1").GetItemFromName("sub").Selected = true;
+			Assert.Equal(_sub, picker.Path);
+			Find<BranodexButton>(picker, "btnOk").PerformClick();         // excluded: a message, stays open
+			Assert.True(picker.Visible);
+			Find<BranodexButton>(picker, "btnCancel").PerformClick();
+		});
+		Assert.Equal(DialogResult.Cancel, result);
+		picker.Dispose();
+	}
+
+	[Fact]
 	public void NewFolderFormAsksForAName()
 	{
 		GalveVel skin = new GalveVel();

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using QuasaVan.Tools;
+using QuasaVan.Tools.Win32;
 using Xunit;
 
 public class PickerTests
@@ -109,6 +110,25 @@ public class PickerTests
 		});
 		Assert.Equal(DialogResult.OK, r);
 		Assert.Equal('S', chp.Character);
+	}
+
+	[Fact]
+	public void CharacterPickerShowsItsWholeGridAndTakesRealArrowKeys()
+	{
+		BranodexCharacterPicker chp = new BranodexCharacterPicker();
+		chp.Character = 'A';
+		Control grid = Find<Control>(chp, "frameChars");
+		chp.Shown += delegate
+		{
+			WinApi.PostMessage(grid.Handle, 0x100, (uint)Keys.Right, 0);          // WM_KEYDOWN, through the dialog's loop
+			WinApi.PostMessage(grid.Handle, 0x100, (uint)Keys.Down, 0);
+		};
+		RunModal(chp, delegate
+		{
+			Assert.True(grid.Height > 14 * 24, "rows 0x20-0xFF");
+			Assert.True(chp.ClientRectangle.Contains(Find<Control>(chp, "btnCancel").Bounds));
+			Assert.Equal('R', chp.Character);
+		});
 	}
 
 	// Runs act on the first visible T that opens (a dialog opened modally by the one under test).
@@ -262,6 +282,28 @@ public class PickerTests
 			Assert.False(remove.Enabled);
 			Key(wells, Keys.Up);                                                 // back to the first slot
 			Assert.Equal(Color.Red, cp.Color);
+		});
+	}
+
+	[Fact]
+	public void APressAloneSelectsAWellAndLetsGoOfThePointer()
+	{
+		// Under Mono the Enter handlers' BorderStyle change recreates the window during the press,
+		// so the release can be lost.
+		BranodexColorPicker cp = new BranodexColorPicker();
+		cp.CustomColors = new[] { Color.Red, Color.Green };
+		RunModal(cp, delegate
+		{
+			Find<ComboBox>(cp, "cbxSortOrder").SelectedIndex = 2;               // sort by name: Aqua first
+			Control[] wells = { Find<Control>(cp, "pictColorSwatches"), Find<Control>(cp, "pictCustomSwatches") };
+			Color[] colors = { Color.Aqua, Color.Green };
+			for (int i = 0; i < 2; i++)
+			{
+				wells[i].Capture = true;                                         // as the press does
+				Raise(wells[i], "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 10 + 25 * i, 10, 0));
+				Assert.Equal(colors[i], cp.Color);
+				Assert.False(wells[i].Capture);
+			}
 		});
 	}
 
