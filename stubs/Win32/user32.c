@@ -139,12 +139,11 @@ static int x11_show(H hWnd, int show)
 	static void *x11, *dpy;
 	void *(*field)(void *, const char *) = sym("mono_class_get_field_from_name");
 	void (*get)(void *, void *, void *) = sym("mono_field_get_value");
-	void (*set)(void *, void *, void *) = sym("mono_field_set_value");
 	void *(*klass)(void *) = sym("mono_object_get_class");
 	void *a[] = { &hWnd }, *o = call("Hwnd", "ObjectFromHandle", 1, a, NULL), *(*open)(const char *);
 	int (*map)(void *, unsigned long);
 	unsigned long whole = 0, client = 0;
-	if (!o || !field || !get || !set || !klass) return 0;
+	if (!o || !field || !get || !klass) return 0;
 	if (!x11 && (x11 = dlopen("libX11.so.6", RTLD_LAZY)) && (open = dlsym(x11, "XOpenDisplay")))
 		dpy = open(NULL);
 	if (!dpy || !(map = dlsym(x11, show ? "XMapWindow" : "XUnmapWindow"))) return 0;

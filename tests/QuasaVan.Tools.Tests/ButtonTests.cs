@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using System.Reflection;
 using System.Threading;
 using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
@@ -86,8 +85,7 @@ public class ButtonTests
 				"Arrow drop", "&Push click", "Combo drop", "drop menu", "drop closed", "item", "&OK click" }, log);
 			Assert.Equal(DialogResult.OK, r);		// Alt+O: the mnemonic clicked OK, which closed it
 			Assert.Equal(15, arrow.Width);
-			PopupMenu popup = (PopupMenu)typeof(BranodexContextMenu).GetField("_pm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(drop);
-			Assert.Equal(IntPtr.Zero, popup.Handle);	// the drop menu is destroyed
+			Assert.Equal(IntPtr.Zero, MenuTests.Popup(drop).Handle);	// the drop menu is destroyed
 			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;

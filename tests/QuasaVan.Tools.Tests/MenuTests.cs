@@ -205,7 +205,8 @@ public class MenuTests
 		Application.ThreadException -= h;
 	}
 
-	static PopupMenu Popup(BranodexContextMenu menu)
+	// The context menu's inner popup, which it keeps private.
+	internal static PopupMenu Popup(BranodexContextMenu menu)
 	{
 		return (PopupMenu)typeof(BranodexContextMenu).GetField("_pm", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(menu);
 	}
