@@ -494,7 +494,7 @@ namespace QuasaVan.Tools
 
 		public void CloseChild()
 		{
-			_pm.DestroyHandle();
+			_pm.Dispose();
 		}
 
 		public bool ContainsPoint(int x, int y)

@@ -4,7 +4,7 @@
  * override. Setting BorderStyle forces a Refresh, while the Image setter only stores the picture.
  * An attached skin supplies the back colour when it is assigned and again on every paint. A
  * tooltip object is built lazily on the first mouse move once ToolTipText is non-empty, and is
- * dropped again when the text is cleared outside design mode.
+ * dropped again when the text changes outside design mode.
  */
 using System;
 using System.Windows.Forms;
@@ -292,11 +292,10 @@ namespace QuasaVan.Tools
           return;
         }
 
-        // dispose of tooltip if tip has been erased
-        if (tooltip.Equals("") && (_alraTro != null))
+        // dispose of tooltip on any change of the text
+        if (_alraTro != null)
         {
-          // Only an emptied text releases the tooltip; a later mouse move creates a new one once
-          // the text is non-empty again.
+          // A later mouse move creates a new one with the new text, if it is non-empty.
           _alraTro.Dispose();
           _alraTro = null;
         }

@@ -6,7 +6,7 @@
  * window handle; the Paint event draws with the Graphics it is given. Each draw first pushes the
  * skin's colour and font through the property setters, and a flag stops those setters from
  * starting another draw. A tooltip is created on the first mouse move while tooltip text is set,
- * and it is disposed when the text is cleared.
+ * and it is disposed when the text changes.
  */
 using System;
 using System.Windows.Forms;
@@ -424,7 +424,8 @@ namespace QuasaVan.Tools
 			set
 			{
 				// An unchanged text returns at once. In design mode the text is only stored, and
-				// no tooltip is touched.
+				// no tooltip is touched. Otherwise any change drops the tooltip, and the next mouse
+				// move builds one with the new text.
 				if (tooltip.Equals(value))
 					return;
 
@@ -433,7 +434,7 @@ namespace QuasaVan.Tools
 				if (DesignMode)
 					return;
 
-				if (tooltip.Equals("") && _alraTro != null)
+				if (_alraTro != null)
 				{
 
 					_alraTro.Dispose();

@@ -194,12 +194,18 @@ public class MenuTests
 			Assert.Equal(IntPtr.Zero, Popup(menu).Handle);
 			Key(form, WM_KEYDOWN, Keys.Down);		// the filter has gone with Closed
 			Assert.Equal(3, log.Count);
+			menu.Show(form.PointToScreen(new Point(10, 10)));	// shows again; Escape closes it
+			Key(form, WM_KEYDOWN, Keys.Escape);
+			Assert.Equal(new[] { "popup", "closed" }, log.GetRange(3, 2));
+			Assert.Equal(IntPtr.Zero, Popup(menu).Handle);
+			Key(form, WM_KEYDOWN, Keys.Down);
+			Assert.Equal(5, log.Count);
 			menu.Show(form.PointToScreen(new Point(10, 10)));	// and shows again
 			Key(form, WM_KEYDOWN, Keys.Down);
 			Key(form, WM_KEYDOWN, Keys.Down);
 			Key(form, WM_KEYDOWN, Keys.Return);
-			Assert.True(Pump(() => log.Count == 6, 2000));
-			Assert.Equal(new[] { "popup", "closed", "Cut" }, log.GetRange(3, 3));
+			Assert.True(Pump(() => log.Count == 8, 2000));
+			Assert.Equal(new[] { "popup", "closed", "Cut" }, log.GetRange(5, 3));
 			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using QuasaVan.Tools;
 using Xunit;
@@ -140,6 +141,12 @@ public class SmallControlTests
 		Assert.Equal(Color.Lime.ToArgb(), b.GetPixel(11, 11).ToArgb());
 		Assert.Equal(Color.Lime.ToArgb(), b.GetPixel(48, 38).ToArgb());
 		Assert.Equal("picture", box.ToolTipText);
+		FieldInfo tip = typeof(BranodexPictureBox).GetField("_alraTro", BindingFlags.NonPublic | BindingFlags.Instance);
+		PickerTests.Raise(box, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0));
+		Assert.Equal("picture", ((AlraTro)tip.GetValue(box)).ToolTip);
+		box.ToolTipText = "changed";				// a changed text gives a tooltip with it
+		PickerTests.Raise(box, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 6, 6, 0));
+		Assert.Equal("changed", ((AlraTro)tip.GetValue(box)).ToolTip);
 		f.Close();
 	}
 
