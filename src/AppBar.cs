@@ -478,6 +478,7 @@ namespace QuasaVan.Tools
                     case MenuMergeType.Replace:
                         if (index >= base.Count) {Insert(base.Count, childCmd);}
                         else {
+                            this[index].PropertyChange -= new PropertyChangeHandler(menuCmdPropertyChange);
                             RemoveAt(index);
                             Insert(index, childCmd);
                         }
@@ -493,6 +494,7 @@ namespace QuasaVan.Tools
                             }
                             else
                             {
+                                itemFound.PropertyChange -= new PropertyChangeHandler(menuCmdPropertyChange);
                                 RemoveAt(index);
                                 MenuCmd newCmd = new MenuCmd(childCmd.Text);
                                 newCmd.MenuCmds.Add(itemFound);
@@ -524,7 +526,7 @@ namespace QuasaVan.Tools
             if (_sorted && base.Count > 0)
             {
                 MenuCmd[] array = new MenuCmd[base.Count];
-                for (int i=0; i<base.Count; i++) {array[i] = this[i];}
+                for (int i=0; i<base.Count; i++) {array[i] = this[i]; array[i].PropertyChange -= new PropertyChangeHandler(menuCmdPropertyChange);}
                 base.Clear();
                 AddRange(array);
             }
