@@ -136,7 +136,7 @@ namespace QuasaVan.Tools
 		/// </summary>
 		[Category("Appearance"), 
 		Description("Determines if a border will be painted around an AlwaysFlat button."), 
-		DefaultValue(true)]
+		DefaultValue(false)]
 		public Boolean FlatBorder {
 			get { return this._flatBorder; }
 			set { this._flatBorder = value; this.paint(); }
@@ -458,7 +458,7 @@ namespace QuasaVan.Tools
 				this._tooltip = value; 
 				if (base.DesignMode)
 					return;
-				if (_tooltip.Equals("") && _alraTro != null)
+				if (_alraTro != null)
 				{
 					_alraTro.Dispose(); _alraTro = null;
 				}
@@ -770,7 +770,7 @@ namespace QuasaVan.Tools
 				Color clrTrans = Color.FromArgb(0, 0, 0, 0);
 				for (int i=0; i < image.Width; i++) { 
 					for (int j=0; j<image.Height; j++) {
-						if (image.GetPixel(i,j) != clrTrans) 
+						if (image.GetPixel(i,j).A != clrTrans.A) 
 							image.SetPixel(i,j, this._colorDisabled);
 					}
 				}
@@ -779,6 +779,7 @@ namespace QuasaVan.Tools
 			if (image.Width > r.Width || image.Height > r.Height)
 			{ 
 				g.DrawImage(image, r.X, r.Y, r.Width, r.Height);
+				image.Dispose();
 				return;
 			}
 			switch( align ) {
@@ -814,12 +815,15 @@ namespace QuasaVan.Tools
 					break;
 			}
 			g.DrawImageUnscaled(image, nLeft, nTop, image.Width, image.Height);
+			image.Dispose();
 		}
 		private void DrawStringInRect(Graphics g, String str, ContentAlignment align, Rectangle r)
 		{
 			Size blockSize = new System.Drawing.Size(r.Width -  this._textPadding.Left - this._textPadding.Right, 
 				r.Height - this._textPadding.Top - this._textPadding.Bottom);
-			SizeF drawSize = g.MeasureString(str, this.Font, blockSize, new System.Drawing.StringFormat());
+			StringFormat measureFmt = new System.Drawing.StringFormat();
+			SizeF drawSize = g.MeasureString(str, this.Font, blockSize, measureFmt);
+			measureFmt.Dispose();
 			Size drawSizeInt = drawSize.ToSize();
 			drawSizeInt.Width += 1; drawSizeInt.Height += 1; //round off difference
 			int drawWidth = drawSizeInt.Width + this._textPadding.Left + this._textPadding.Right;
