@@ -710,9 +710,9 @@ namespace QuasaVan.Tools
             // The static field is checked, so the resource is read only once per process.
             if (dropArrow == null)
             {
-                // Looks the resource up in the assembly that defines the runtime type of this
-                // instance.
-                Assembly a = System.Reflection.Assembly.GetAssembly(this.GetType());
+                // Looks the resource up in this library's assembly, also for a subclass defined
+                // elsewhere.
+                Assembly a = System.Reflection.Assembly.GetAssembly(typeof(BranodexButton));
                 Stream s = a.GetManifestResourceStream("QuasaVan.Tools.Resources.DownArrow.ico");
                 dropArrow = new System.Drawing.Bitmap(s);
             }
@@ -1137,7 +1137,7 @@ namespace QuasaVan.Tools
             // The copy is recoloured, so the caller's image is never changed.
             Bitmap bmTemp = new Bitmap(imageBtn);
             int x = r.X, y = r.Y;
-            // When disabled, every pixel that is not fully transparent black becomes
+            // When disabled, every pixel that is not fully transparent becomes
             // DisabledColor, turning the image into a one-color silhouette.
             if (!Enabled)
             {
@@ -1146,7 +1146,7 @@ namespace QuasaVan.Tools
                 {
                     for (int j = 0; j < bmTemp.Height; j++)
                     {
-                        if (bmTemp.GetPixel(i, j) != clrTransparent)
+                        if (bmTemp.GetPixel(i, j).A != clrTransparent.A)
                         {
                             bmTemp.SetPixel(i, j, this._colorDisabled);
                         }
@@ -1158,6 +1158,7 @@ namespace QuasaVan.Tools
             if (bmTemp.Width > r.Width || bmTemp.Height > r.Height)
             {
                 g.DrawImage(bmTemp, r);
+                bmTemp.Dispose();
                 return;
             }
 
@@ -1197,6 +1198,7 @@ namespace QuasaVan.Tools
                     break;
             }
             g.DrawImageUnscaled(bmTemp, x, y, bmTemp.Width, bmTemp.Height);
+            bmTemp.Dispose();
         }
         //METHOD
         private void DrawStringInRect(Graphics g, string str, System.Drawing.ContentAlignment align, Rectangle r)
@@ -1204,7 +1206,9 @@ namespace QuasaVan.Tools
             // The text is measured within the area left after padding. One pixel is added to each
             // dimension because ToSize truncates the fractional measurement.
             Size rSize = new Size(r.Width - _textPadding.Left - _textPadding.Right, r.Height - _textPadding.Top - _textPadding.Bottom);
-            SizeF strMeasure = g.MeasureString(str, this.Font, (SizeF)rSize, new StringFormat());
+            StringFormat sfMeasure = new StringFormat();
+            SizeF strMeasure = g.MeasureString(str, this.Font, (SizeF)rSize, sfMeasure);
+            sfMeasure.Dispose();
             Size textSize = strMeasure.ToSize();
             textSize.Width += 1;
             textSize.Height += 1;
