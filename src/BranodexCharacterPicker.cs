@@ -283,6 +283,7 @@ namespace QuasaVan.Tools
 				if(width>maxWidth)
 					maxWidth=width;
 			}
+			g.Dispose();
 
 			// Size 
 			cbxFonts.Width=maxWidth+3;
@@ -357,8 +358,8 @@ namespace QuasaVan.Tools
 				int oldNum=_charNum;
 
 				// Calculate row/col of rectangle
-				int row=e.Y/24;
-				int col=e.X/28;
+				int row=Math.Min(e.Y/24,13);
+				int col=Math.Min(e.X/28,15);
 
 				// Calculate character num
 				_charNum=(row+2)*16+col;
@@ -436,6 +437,8 @@ namespace QuasaVan.Tools
 			set 
 			{ 
 				_skin=value; 
+				if(_skin==null)
+					return;
 				this.BackColor=_skin.BackColor;
 				this.Font=_skin.TextFont;
 				this.ForeColor=_skin.TextColor;
