@@ -156,6 +156,15 @@ namespace QuasaVan.Tools {
             }
 
             base.Dispose( disposing );
+
+            if( disposing ) {
+                imageBasicColors.Dispose();
+                imageColors.Dispose();
+                imageCustomColors.Dispose();
+                imageShades.Dispose();
+                imageWebColors.Dispose();
+                imageShadePtr.Dispose();
+            }
         }
 
         private void InitializeComponent() {
@@ -1369,6 +1378,7 @@ namespace QuasaVan.Tools {
             Graphics g = e.Graphics;
             SolidBrush br = new SolidBrush( Color.FromArgb( rValue, gValue, bValue ) );
             g.FillRectangle( br, pictColorSample.ClientRectangle );
+            br.Dispose();
             
             // Draw HEX string
             string hex = String.Format( "#{0:X2}{1:X2}{2:X2}", rValue, gValue, bValue );
