@@ -111,7 +111,7 @@ namespace QuasaVan.Tools
 			// The menu moves above the point only when it runs past the bottom and there is room
 			// above. Example: screen 1920x1080, p=(1800,1000), size 200x300. Since 1000+300>1080
 			// and 1000>=300, Y becomes 700.
-			if (p.Y + s.Height > bounds.Height && p.Y >= s.Height)
+			if (p.Y + s.Height > bounds.Bottom && p.Y - bounds.Top >= s.Height)
 			{
 				needsReposition = true;
 				p.Y = p.Y - s.Height;
