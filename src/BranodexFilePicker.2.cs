@@ -508,6 +508,7 @@ namespace QuasaVan.Tools
 				{
 					components.Dispose();
 				}
+				_ctxBack.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -764,7 +765,7 @@ namespace QuasaVan.Tools
 			// 
 			// menuList
 			// 
-			this.menuList.Checked = true;
+			this.menuList.Checked = false;
 			this.menuList.LabelBackColor = System.Drawing.SystemColors.Menu;
 			this.menuList.LabelFont = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.menuList.LabelTextColor = System.Drawing.SystemColors.MenuText;
@@ -776,6 +777,7 @@ namespace QuasaVan.Tools
 			// 
 			// menuDetails
 			// 
+			this.menuDetails.Checked = true;
 			this.menuDetails.LabelBackColor = System.Drawing.SystemColors.Menu;
 			this.menuDetails.LabelFont = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.menuDetails.LabelTextColor = System.Drawing.SystemColors.MenuText;
@@ -1213,9 +1215,12 @@ namespace QuasaVan.Tools
 		{
 			if(_pidlCurFolder != null)
 				branodexFileView1.Utilities.PIDLFree(_pidlCurFolder);
+			_pidlCurFolder = null ;
 
 			foreach(PIDL p in _alPrevFolder)
 				branodexFileView1.Utilities.PIDLFree(p);
+			_alPrevFolder.Clear();
+			btnBack.Enabled = false ;
 
 			SaveColumns();
 		}
@@ -1247,11 +1252,12 @@ namespace QuasaVan.Tools
 			if(!_fFiltersExtracted)
 				ExtractFilterList(true);
 
+			_fFileSelected = false ;
 			_fLoaded = true ;
 			branodexFolderCombo1.FileView = branodexFileView1 ;
 			if(_strInitialDirectory.Equals(""))
 			{
-				_pidlCurFolder = branodexFileView1.CurrentPIDL ;
+				_pidlCurFolder = branodexFileView1.Utilities.PIDLCopy(branodexFileView1.CurrentPIDL) ;
 				_strPath = branodexFileView1.CurrentFolder ;
 			}
 			else
@@ -1457,7 +1463,7 @@ namespace QuasaVan.Tools
 			foreach(string s in _alFilterTemplates)
 			{
 				nIndx = s.IndexOf('.');
-				if(nIndx >= 0)
+				if(nIndx >= 0 && s.IndexOfAny(new char[] {'*', '?'}, nIndx) < 0)
 				{
 					strExt = s.Substring(nIndx);
 					try
