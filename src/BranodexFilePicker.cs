@@ -165,7 +165,8 @@ namespace QuasaVan.Tools
 		/// </summary>
 		private bool _fDetailViewUsed = false;
 		/// <summary>
-		/// Set when Open is accepted; folder changes after that point are no longer recorded.
+		/// Set when Open is accepted; folder changes after that point are no longer recorded, until
+		/// formLoaded clears it for the next showing.
 		/// </summary>
 		private bool _fFileSelected = false;
 		/// <summary>
@@ -277,6 +278,7 @@ namespace QuasaVan.Tools
 				{
 					components.Dispose();
 				}
+				_ctxBack.Dispose();
 			}
 			base.Dispose( disposing );
 		}
@@ -541,7 +543,7 @@ namespace QuasaVan.Tools
 			// 
 			// menuList
 			// 
-			this.menuList.Checked = true;
+			this.menuList.Checked = false;
 			this.menuList.LabelBackColor = System.Drawing.SystemColors.Menu;
 			this.menuList.LabelFont = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.menuList.LabelTextColor = System.Drawing.SystemColors.MenuText;
@@ -553,6 +555,7 @@ namespace QuasaVan.Tools
 			// 
 			// menuDetails
 			// 
+			this.menuDetails.Checked = true;
 			this.menuDetails.LabelBackColor = System.Drawing.SystemColors.Menu;
 			this.menuDetails.LabelFont = new System.Drawing.Font("Tahoma", 14F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.World);
 			this.menuDetails.LabelTextColor = System.Drawing.SystemColors.MenuText;
@@ -1324,11 +1327,14 @@ namespace QuasaVan.Tools
 				int dotIndex = strFilter.IndexOf('.');
 				if(dotIndex >= 0)
 				{
-					// With CheckFileExists false, the first dotted template wins, so "report" with
-					// "*.txt;*.log" gives "report.txt". With CheckFileExists true, only a template
-					// whose file exists in Path wins, and templates whose FileInfo construction
-					// throws are skipped.
+					// With CheckFileExists false, the first dotted template without a wildcard in
+					// its extension wins, so "report" with "*.txt;*.log" gives "report.txt" and
+					// "*.*" is passed over. With CheckFileExists true, only a template whose file
+					// exists in Path wins, and templates whose FileInfo construction throws are
+					// skipped.
 					string strExt = strFilter.Substring(dotIndex);
+					if(strExt.IndexOfAny(new char[]{'*', '?'}) >= 0)
+						continue;
 					try 
 					{
 						FileInfo objFile = new FileInfo(this.Path + strName + strExt);
@@ -1836,6 +1842,9 @@ namespace QuasaVan.Tools
 
 			foreach(PIDL objSave in _alPrevFolder)
 				this.branodexFileView1.Utilities.PIDLFree(objSave);
+			_pidlCurFolder = null;
+			_alPrevFolder.Clear();
+			btnBack.Enabled = false;
 
 			// Captures the layout so that Columns can be read after the dialog closes and passed
 			// in again next time.
@@ -1889,6 +1898,7 @@ namespace QuasaVan.Tools
 			
 			// From here on, folder changes are recorded. Because _pidlCurFolder is still null at
 			// first, the first change pushes nothing and only stores a copy of the new PIDL.
+			_fFileSelected = false;
 			_fLoaded = true;	// Folder changes are tracked from here on.
 
 			branodexFolderCombo1.FileView = this.branodexFileView1;
@@ -1897,7 +1907,7 @@ namespace QuasaVan.Tools
 			// moved there.
 			if(this._strInitialDirectory.Equals(""))
 			{
-				this._pidlCurFolder = this.branodexFileView1.CurrentPIDL;
+				this._pidlCurFolder = this.branodexFileView1.Utilities.PIDLCopy(this.branodexFileView1.CurrentPIDL);
 				this._strPath = this.branodexFileView1.CurrentFolder;
 			}
 			else
