@@ -237,7 +237,7 @@ namespace QuasaVan.Tools
 			this.branodexFolderView1.FileView = this.branodexFileView1;
 			this.branodexFolderView1.Location = new System.Drawing.Point(0, 0);
 			this.branodexFolderView1.Name = "branodexFolderView1";
-			this.branodexFolderView1.Path = "D:\\Documents and Settings\\user.LOCALDOMAIN\\Desktop";
+			this.branodexFolderView1.Path = System.Environment.GetFolderPath(System.Environment.SpecialFolder.DesktopDirectory);
 			this.branodexFolderView1.SelectionDelay = 100;
 			this.branodexFolderView1.Size = new System.Drawing.Size(200, 312);
 			this.branodexFolderView1.TabIndex = 1;
