@@ -46,7 +46,7 @@ namespace QuasaVan.Tools
 		{
 			NodeAttributes naReturn=(NodeAttributes)0;
 
-			if(!SelectedNode.Equals(null))
+			if((object)SelectedNode!=null)
 			{
 				// The bizare get_Attributes is part of the interface FolderView to FolderNode to PIDL
 				// This is an artifact of the complex underlying interfaces in the shell for folders,
@@ -104,7 +104,7 @@ namespace QuasaVan.Tools
 		{
 			get 
 			{
-				if(((object)SelectedNode).Equals(null))
+				if((object)SelectedNode==null)
 					return "";
 
 				return SelectedNode.Path;
