@@ -453,6 +453,7 @@ namespace QuasaVan.Tools
 			this.btnOK.TextPadding.Left = 0;
 			this.btnOK.TextPadding.Right = 0;
 			this.btnOK.TextPadding.Top = 0;
+			this.btnOK.Click += new System.EventHandler(this.btnOKClick);
 			// 
 			// btnCancel
 			// 
@@ -551,7 +552,10 @@ namespace QuasaVan.Tools
 			rect.Width = 20;
 			rect.Height -= 4;
 			
-			g.DrawRectangle(new Pen(e.ForeColor), rect);
+			using(Pen pen = new Pen(e.ForeColor))
+			{
+				g.DrawRectangle(pen, rect);
+			}
 			rect.Offset(1,1);
 			rect.Width -= 1;
 			rect.Height -= 1;
@@ -568,7 +572,10 @@ namespace QuasaVan.Tools
 				buffer = b.Color.Name;
 			}
 
-			g.DrawString(buffer, this.Font, new SolidBrush(e.ForeColor), e.Bounds.X + 30, e.Bounds.Y + 1);
+			using(SolidBrush textBrush = new SolidBrush(e.ForeColor))
+			{
+				g.DrawString(buffer, this.Font, textBrush, e.Bounds.X + 30, e.Bounds.Y + 1);
+			}
 		}
 
         /// <summary>
@@ -576,7 +583,8 @@ namespace QuasaVan.Tools
         /// </summary>
 		private void CreateNewFont()
 		{
-			FontStyle fs = fsBase[cbxFontStyle.SelectedIndex];
+			int styleIndex = cbxFontStyle.FindStringExact(cbxFontStyle.Text);
+			FontStyle fs = fsBase[styleIndex != -1 ? styleIndex : cbxFontStyle.SelectedIndex];
 			if(chkBoxStrikeout.Checked)
 			{
 				fs |= FontStyle.Strikeout;
@@ -668,7 +676,7 @@ namespace QuasaVan.Tools
 
 			if(!fShowColors && groupColors.Visible)
 			{
-				this.Height -= groupColors.Height - 8;
+				this.Height -= groupColors.Height + 8;
 				groupColors.Visible = false;
 			}
 			else if (fShowColors && !groupColors.Visible)
@@ -700,6 +708,7 @@ namespace QuasaVan.Tools
 				ff[i] = System.Drawing.FontFamily.Families[i].Name;
 			}
 
+			cbxFontName.Items.Clear();
 			cbxFontName.Items.AddRange(ff);
 
 			if((n = cbxFontName.FindStringExact(font.FontFamily.Name)) != -1)
@@ -715,6 +724,10 @@ namespace QuasaVan.Tools
 			if((n = cbxFontSize.FindStringExact(size.ToString())) != -1)
 			{
 				cbxFontSize.SelectedIndex = n;
+			}
+			else
+			{
+				cbxFontSize.SelectedIndex = cbxFontSize.Items.Add(size.ToString());
 			}
 
 			if((font.Style & FontStyle.Bold) == FontStyle.Bold)
@@ -735,8 +748,9 @@ namespace QuasaVan.Tools
 
 			if(this.chkBoxUnderline.Checked)
 			{
-				this.cbxUnderlineType.SelectedIndex = 0;
+				this.cbxUnderlineType.SelectedIndex = (int)this.underlineType;
 			}
+			this.cbxUnderlineType.Enabled = this.chkBoxUnderline.Checked;
 			SelectThisColor(cbxFGColor, this.colorFG);
 			SelectThisColor(cbxBGColor, this.colorBG);
 			fFormLoaded = true;
@@ -858,6 +872,26 @@ namespace QuasaVan.Tools
 			this.cbxUnderlineType.Enabled = chkBoxUnderline.Checked;
 		}
 
+		private void btnOKClick(object sender, System.EventArgs e)
+		{
+			if(this.radioBtnSuperscript.Checked)
+			{
+				this.positionType = Tools.PositionType.Superscript;
+			}
+			else if(this.radioBtnSubscript.Checked)
+			{
+				this.positionType = Tools.PositionType.Subscript;
+			}
+			else
+			{
+				this.positionType = Tools.PositionType.Normal;
+			}
+			if(this.cbxUnderlineType.SelectedIndex != -1)
+			{
+				this.underlineType = (UnderlineType)this.cbxUnderlineType.SelectedIndex;
+			}
+		}
+
 		private void cbxFGColorDrawItem(object sender, System.Windows.Forms.DrawItemEventArgs e)
 		{
 			ComboDrawItem(cbxFGColor, e);
@@ -924,6 +958,7 @@ namespace QuasaVan.Tools
             lcp.Text = colorPicker1.Text;
             lcp.Visible = false;
 
+            colorPicker1.Dispose();
             colorPicker1 = lcp;
         }
 
