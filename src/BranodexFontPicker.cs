@@ -574,6 +574,7 @@ namespace QuasaVan.Tools {
 			this.btnOK.TextPadding.Left = 0;
 			this.btnOK.TextPadding.Right = 0;
 			this.btnOK.TextPadding.Top = 0;
+			this.btnOK.Click += new System.EventHandler(this.btnOKClick);
 			// 
 			// btnCancel
 			// 
@@ -721,6 +722,7 @@ namespace QuasaVan.Tools {
 			for (int i=0;i<System.Drawing.FontFamily.Families.Length;i++)
 				fntNames[i] = System.Drawing.FontFamily.Families[i].Name;
 
+			cbxFontName.Items.Clear();
 			cbxFontName.Items.AddRange(fntNames);
 
 			// select basic font #
@@ -730,11 +732,13 @@ namespace QuasaVan.Tools {
 				cbxFontName.SelectedIndex = 0;
 
 			// Sizes in the list are whole numbers, so the float size is rounded, for example 8.25
-			// to 8. An unlisted result such as 11 leaves the designer's "10" text in place.
+			// to 8. An unlisted result such as 11 is added to the list.
 			int fSize = Convert.ToInt32(font.Size);
 			// If the rounded size is in the list, its item is selected.
 			if ((iTemp = cbxFontSize.FindStringExact(fSize.ToString())) != -1)
 				cbxFontSize.SelectedIndex = iTemp;
+			else
+				cbxFontSize.SelectedIndex = cbxFontSize.Items.Add(fSize.ToString());
 
 			// select font style
 			if ((font.Style & FontStyle.Bold) == FontStyle.Bold)
@@ -759,10 +763,10 @@ namespace QuasaVan.Tools {
 			chkBoxStrikeout.Checked =  (font.Style & FontStyle.Strikeout) == FontStyle.Strikeout;
 
 			chkBoxUnderline.Checked =  (font.Style & FontStyle.Underline) == FontStyle.Underline;
-			// An underlined starting font resets the type list to Single, which overrides the
-			// UnderlineType property.
+			// An underlined starting font shows the UnderlineType property in the type list.
 			if (chkBoxUnderline.Checked) // default
-				cbxUnderlineType.SelectedIndex = 0;
+				cbxUnderlineType.SelectedIndex = (int)underlineType;
+			cbxUnderlineType.Enabled = chkBoxUnderline.Checked;
 
 			// update the color combo boxes based upon the passed colors used to construct this control
 			SelectThisColor(cbxFGColor, colorFG);
@@ -858,7 +862,7 @@ namespace QuasaVan.Tools {
 				return;
 			} else {
 				// Selecting the index keeps SelectedIndex in step with the text. CreateNewFont
-				// reads the index, not the text, for the style.
+				// reads the index matching the text, or the selection otherwise, for the style.
 				cbxFontStyle.SelectedIndex = iIndex;
 
 			}
@@ -949,6 +953,18 @@ namespace QuasaVan.Tools {
 			// The type list is usable only while underline is on. This runs only on user clicks,
 			// because the handler returns early during Load.
 			cbxUnderlineType.Enabled = chkBoxUnderline.Checked;
+		}
+
+		private void btnOKClick(object sender, System.EventArgs e)
+		{
+			// Stores the chosen position and underline type for the properties.
+			if (radioBtnSuperscript.Checked)
+				positionType = PositionType.Superscript;
+			else if (radioBtnSubscript.Checked)
+				positionType = PositionType.Subscript;
+			else
+				positionType = PositionType.Normal;
+			underlineType = (UnderlineType)cbxUnderlineType.SelectedIndex;
 		}
 
 		private void cbxFGColorDrawItem(object sender, DrawItemEventArgs e)
@@ -1094,6 +1110,7 @@ namespace QuasaVan.Tools {
 			// draw the outline 
 			Pen drawPen		= new Pen(e.ForeColor);
 			g.DrawRectangle(drawPen, rect);
+			drawPen.Dispose();
 
 			// draw the color block
 			rect.Offset(1,1);
@@ -1110,7 +1127,8 @@ namespace QuasaVan.Tools {
 			else
 				c = b.Color.Name;
 			// The name starts 30 pixels in, clear of the 2-pixel offset and the 20-pixel swatch.
-			g.DrawString(c, this.Font, new SolidBrush(e.ForeColor), e.Bounds.X + 30,e.Bounds.Y +  1);
+			using (SolidBrush textBrush = new SolidBrush(e.ForeColor))
+				g.DrawString(c, this.Font, textBrush, e.Bounds.X + 30,e.Bounds.Y +  1);
 		}
 
 		//
@@ -1122,7 +1140,8 @@ namespace QuasaVan.Tools {
 		private void CreateNewFont()
 		{
 			// compile new font style
-			FontStyle fs = fsBase[cbxFontStyle.SelectedIndex];
+			int iStyle = cbxFontStyle.FindStringExact(cbxFontStyle.Text);
+			FontStyle fs = fsBase[iStyle != -1 ? iStyle : cbxFontStyle.SelectedIndex];
 
 			// Adds the effect bits to the base style. For example, Bold (index 2) with strikeout
 			// on gives Bold plus Strikeout.
@@ -1248,6 +1267,7 @@ namespace QuasaVan.Tools {
 			newColorPicker1.Visible = false;
 
 			// From here on, both Other handlers use the new instance.
+			colorPicker1.Dispose();
 			colorPicker1 = newColorPicker1;
 		}
 
