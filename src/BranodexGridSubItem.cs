@@ -213,7 +213,7 @@ namespace QuasaVan.Tools
                     CreateCustomView();
                     SetCustomView();
                 }
-                else
+                else if (_viewCustom != null)
                     _viewCustom.BackColor = value;
             }
         }
@@ -272,7 +272,7 @@ namespace QuasaVan.Tools
                     CreateCustomView();
                     SetCustomView();
                 }
-                else
+                else if (_viewCustom != null)
                     _viewCustom.Font = value;
             }
         }
@@ -296,7 +296,8 @@ namespace QuasaVan.Tools
                 {
                     // Unlike the other style setters, this branch also reassigns the view to the
                     // cell and checks for a repaint.
-                    _viewCustom.ForeColor = value;
+                    if (_viewCustom != null)
+                        _viewCustom.ForeColor = value;
                     SetCustomView();
                 }
             }
@@ -412,7 +413,7 @@ namespace QuasaVan.Tools
                     CreateCustomView();
                     SetCustomView();
                 }
-                else
+                else if (_viewCustom != null)
                     _viewCustom.TextAlignment = value;
             }
         }
@@ -460,7 +461,7 @@ namespace QuasaVan.Tools
                     CreateCustomView();
                     SetCustomView();
                 }
-                else
+                else if (_viewCustom != null)
                     _viewCustom.WordWrap = value;
             }
         }
