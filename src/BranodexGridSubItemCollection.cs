@@ -133,10 +133,10 @@ namespace QuasaVan.Tools {
 			}
 
 			set {
-				// The loop runs over Count, not value.Length: with 4 items and a 2-element array,
-				// index 2 throws IndexOutOfRangeException after the first two values are written,
-				// while extra array entries are ignored.
-				for (int i = 0; i < this.Count; i++) {
+				// The loop runs over the smaller of Count and value.Length: with 4 items and a
+				// 2-element array, only the first two values are written, while extra array
+				// entries are ignored.
+				for (int i = 0; i < Math.Min(this.Count, value.Length); i++) {
 					((BranodexGridSubItem)List[i]).Value = value[i];
 				}
 			}
