@@ -542,14 +542,14 @@ namespace QuasaVan.Tools
                         {
                             foreach( BranodexGridColumn c in Columns )
                             {
-                                c.Width -= nStandardWidth;
+                                int nOldWidth = c.Width;
+                                c.Width = Math.Max( 1, nOldWidth - nStandardWidth );
+                                nNativeWidth -= nOldWidth - c.Width;
                             }
-
-                            nNativeWidth -= nStandardWidth * Columns.Count;
 
                             // After taking 33 each the total is 401, so the last column loses 1
                             // more and the sum equals the usable width.
-                            Columns[Columns.Count-1].Width -= (nNativeWidth - nUsableWidth);
+                            Columns[Columns.Count-1].Width = Math.Max( 1, Columns[Columns.Count-1].Width - (nNativeWidth - nUsableWidth) );
                         }
                     }
                 }
