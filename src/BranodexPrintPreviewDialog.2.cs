@@ -691,7 +691,7 @@ namespace QuasaVan.Tools
 			mnu.Checked=true;
 			_curZoomMenu=mnu;
 			this.printPreviewControl1.AutoZoom=false;
-			this.printPreviewControl1.Zoom=Convert.ToDouble(mnu.Tag);
+			this.printPreviewControl1.Zoom=Convert.ToDouble(mnu.Tag, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		/// <summary>
@@ -812,7 +812,7 @@ namespace QuasaVan.Tools
 		private void numPageChanged(object sender, EventArgs e)
 		{
 			int curPage=Convert.ToInt32(numPage.Value);
-			printPreviewControl1.StartPage=curPage-1;
+			printPreviewControl1.StartPage=Math.Max(curPage-1, 0);
 			if (printPreviewControl1.StartPage!=curPage-1)
 				numPage.Value=Convert.ToDecimal(printPreviewControl1.StartPage+1);
 		}
