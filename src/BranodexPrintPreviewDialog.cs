@@ -655,7 +655,7 @@ namespace QuasaVan.Tools
 
 			// AutoZoom is turned off so the fixed factor set next is the one kept.
 			printPreviewControl1.AutoZoom = false;
-			printPreviewControl1.Zoom = System.Convert.ToDouble(SelectedMenu.Tag);
+			printPreviewControl1.Zoom = System.Convert.ToDouble(SelectedMenu.Tag, System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		private void ctxMenuZoomAutoClick(object sender, System.EventArgs e)
@@ -750,7 +750,7 @@ namespace QuasaVan.Tools
 			// values in agreement.
 			int i = Convert.ToInt32(this.numPage.Value);
 
-			printPreviewControl1.StartPage = i - 1;	
+			printPreviewControl1.StartPage = Math.Max(i - 1, 0);	
 			if(printPreviewControl1.StartPage != (i - 1))
 				numPage.Value = Convert.ToDecimal(printPreviewControl1.StartPage + 1);
 		}
