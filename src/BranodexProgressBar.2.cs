@@ -73,6 +73,11 @@ namespace QuasaVan.Tools
         {
           components.Dispose();
         }
+        if (_alraTro != null)
+        {
+          _alraTro.Dispose();
+          _alraTro = null;
+        }
       }
       base.Dispose( disposing );
     }
@@ -184,7 +189,7 @@ namespace QuasaVan.Tools
 
       // Example: Value 30 in a 0 to 100 range on a 96-pixel inner width gives (30 * 96) / 100 = 28
       // pixels. The product is formed before the integer division so precision is kept.
-      rc2.Width = (((curValue - min) * rc2.Width) / span);  
+      rc2.Width = (int)((((long)curValue - min) * rc2.Width) / span);  
 
       // Remembered for choosing the text colour after rc2 is reused for the unfilled part.
       int colorAreaRight = rc2.Right;
@@ -196,6 +201,7 @@ namespace QuasaVan.Tools
         // Example: with 28 of 96 pixels filled, the remainder starts at x = rc.Left + 28 and is 68
         // pixels wide.
         rc2 = new Rectangle(rc2.Right, rc2.Top, rc.Width - rc2.Width, rc2.Height);
+        colorPattern.Dispose();
         colorPattern = new SolidBrush(BackColor);
         g.FillRectangle(colorPattern, rc2);
       }
@@ -204,7 +210,7 @@ namespace QuasaVan.Tools
       if (displayPercent)
       {
         // Example: Value 30 in a 20 to 120 range gives (10 * 100) / 100 = 10%.
-        int iPercent = (((curValue - min) * 100) / span);
+        int iPercent = (int)((((long)curValue - min) * 100) / span);
         string strPercentage = iPercent.ToString() + "%";
         SizeF sizePercentString = g.MeasureString(strPercentage, Font);
 
@@ -213,6 +219,7 @@ namespace QuasaVan.Tools
         {
           // The percentage is left out entirely when the measured text is wider or taller than the
           // inner area.
+          colorPattern.Dispose();
           return;
         }
 
@@ -233,6 +240,7 @@ namespace QuasaVan.Tools
           textPattern = new SolidBrush(this.ForeColor);
         }
         g.DrawString(strPercentage, Font, textPattern, output);
+        textPattern.Dispose();
       }
       colorPattern.Dispose();
     }
@@ -463,8 +471,8 @@ namespace QuasaVan.Tools
           return;
         }
 
-        // dispose of tooltip if tip has been erased
-        if (tooltip.Equals("") && (_alraTro != null))
+        // dispose of tooltip so it is recreated with the new text (or not at all if erased)
+        if (_alraTro != null)
         {
           _alraTro.Dispose();
           _alraTro = null;
