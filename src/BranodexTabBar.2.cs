@@ -157,7 +157,7 @@ namespace QuasaVan.Tools
 
 			Application.AddMessageFilter(this);
 
-			Assembly containingAssembly = Assembly.GetAssembly(GetType());
+			Assembly containingAssembly = Assembly.GetAssembly(typeof(BranodexTabBar));
 			Stream tabDragCursorStream = containingAssembly.GetManifestResourceStream("QuasaVan.Tools.Resources.TabDrag.cur");
 			_tabDragCursor = new System.Windows.Forms.Cursor(tabDragCursorStream);
 			tabDragCursorStream = containingAssembly.GetManifestResourceStream("QuasaVan.Tools.Resources.TabDragNot.cur");
@@ -170,6 +170,7 @@ namespace QuasaVan.Tools
 		{
 			if( disposing )
 			{
+				Application.RemoveMessageFilter(this);
 				if(components != null)
 				{
 					components.Dispose();
@@ -490,6 +491,7 @@ namespace QuasaVan.Tools
 				} else {
 					g.DrawLine(p, r.Left, r.Top, r.Right - 1, r.Top);
 				}
+				p.Dispose();
 			}
 		}
 
@@ -617,6 +619,7 @@ namespace QuasaVan.Tools
 			Graphics win = Graphics.FromHwnd(Handle);
 			win.DrawImageUnscaled(image, di.RectDraw.X, di.RectDraw.Y);
 			win.Dispose();
+			image.Dispose();
 		}
 
 		void DrawTab(int diIdx)
@@ -643,7 +646,15 @@ namespace QuasaVan.Tools
 				Font f = Font;
 				if (di.TabItem.Pinned)
 				{
-					f = new Font(f, f.Style | FontStyle.Italic);
+					Font cur = di.Button.Font;
+					if (cur.Name == f.Name && cur.Size == f.Size && cur.Style == (f.Style | FontStyle.Italic))
+					{
+						f = cur;
+					}
+					else
+					{
+						f = new Font(f, f.Style | FontStyle.Italic);
+					}
 				}
 				di.Button.Font = f;
 				di.Button.Show();
@@ -735,6 +746,7 @@ namespace QuasaVan.Tools
 					break;
 			}
 			g.DrawImageUnscaled(image, x0, y0, image.Width, image.Height);
+			image.Dispose();
 		}
 
 		void DrawTabString(Graphics g, TabItem ti, DrawInfo di)
@@ -1144,6 +1156,7 @@ namespace QuasaVan.Tools
 				} else {
 					e.Graphics.DrawLine(p, r.Left, r.Top, r.Right - 1, r.Top);
 				}
+				p.Dispose();
 			}
 		}
 
@@ -1214,6 +1227,7 @@ namespace QuasaVan.Tools
 			{
 				return;
 			}
+			_dragStartTick = 0;
 			int i = IndexFromPoint(e.X, e.Y);
 			if (i < 0)
 			{
@@ -1269,7 +1283,7 @@ namespace QuasaVan.Tools
 
 			if (e.Button == MouseButtons.Left)
 			{
-				if ((i < 0) || _fMultiline) { return; }
+				if ((i < 0) || _fMultiline || !_fAllowDragMove) { return; }
 				if (_dragStartTick == 0)
 				{
 					_dragStartTick = Environment.TickCount;
@@ -1389,6 +1403,7 @@ namespace QuasaVan.Tools
 					}
 					g.DrawImageUnscaled(image, 0, 0);
 				}
+				image.Dispose();
 			}
 			if (_fAutoButtonEnable)
 			{
@@ -1807,7 +1822,7 @@ namespace QuasaVan.Tools
 			}
 			set
 			{
-				if (_tabItems.IndexOf(_tabSelected) < 0)
+				if (_tabItems.IndexOf(value) < 0)
 				{
 					return;
 				}
