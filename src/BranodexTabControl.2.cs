@@ -602,7 +602,10 @@ namespace QuasaVan.Tools
 		{
 			set 
 			{
-				this._tabSelected = value;
+				if(value != null)
+					this.branodexTabBar1.SelectedItem = value.TabItem;
+				else
+					this._tabSelected = value;
 			}
 			get 
 			{
