@@ -113,19 +113,19 @@ namespace QuasaVan.Tools
     public TabPage this[int index]
     {
       get { return (TabPage)InnerList[index]; }
-      set { InnerList[index] = value; }
+      set { List[index] = value; }
     }
     /// <summary>
     /// Returns the zero-based position the page was stored at, as reported by the inner ArrayList.
     /// </summary>
     public int Add(TabPage tabPage)
     {
-      return InnerList.Add(tabPage);
+      return List.Add(tabPage);
     }
 
     public void Insert(int index, TabPage tabPage)
     {
-      InnerList.Insert(index, tabPage);
+      List.Insert(index, tabPage);
     }
     protected override void OnClear()
     {
