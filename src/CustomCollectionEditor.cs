@@ -13,6 +13,7 @@ namespace QuasaVan.Tools
 	internal class CustomCollectionEditor : CollectionEditor
 	{
 		private int m_nUnique = 1;
+		private object m_editValue;
 
 		public CustomCollectionEditor(Type type) : base(type) 
 		{
@@ -23,6 +24,7 @@ namespace QuasaVan.Tools
 			// The edited component must be a BranodexGridView, or this cast throws.
 			BranodexGridView lv = (BranodexGridView)context.Instance;
 
+			m_editValue = value;
 			object result = base.EditValue(context, isp, value);
 
 			lv.Refresh();
@@ -39,15 +41,26 @@ namespace QuasaVan.Tools
 			// handing out increasing numbers.
 			do	{
 				strName = "Column" + m_nUnique.ToString();
-				names = GetItems(strName);
+				names = GetItems(m_editValue);
 				m_nUnique++;
-			} while(names.Length != 0);
+			} while(ContainsName(names, strName));
 
 			BranodexGridColumn col = (BranodexGridColumn)base.CreateInstance (itemType);
 
 			col.Name = strName;
 			
 			return(col);
+		}
+
+		private static bool ContainsName(object[] items, string strName)
+		{
+			foreach(object item in items)
+			{
+				BranodexGridColumn col = item as BranodexGridColumn;
+				if(col != null && col.Name == strName)
+					return(true);
+			}
+			return(false);
 		}
 	}
 }
