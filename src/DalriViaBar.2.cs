@@ -102,7 +102,7 @@ namespace QuasaVan.Tools
 			{
 				System.Reflection.Assembly thisExe;
 				System.IO.Stream file;
-				thisExe = System.Reflection.Assembly.GetAssembly(this.GetType());
+				thisExe = System.Reflection.Assembly.GetAssembly(typeof(DalriViaBar));
 				file=thisExe.GetManifestResourceStream("QuasaVan.Tools.Resources.Chevron.ico");
 				bmpChevron = new Bitmap(file);
 			}
@@ -459,7 +459,7 @@ namespace QuasaVan.Tools
 				if (mc == null || !mc.Visible)
 					return;
 			PointF point = new PointF(di.RectDraw.X + _gapLeft, (float)di.RectDraw.Y + _gapTop);
-			if (di.Selected && di.MenuCmd.Enabled)
+			if (di.Selected && (di.Chevron || di.MenuCmd.Enabled))
 			{
 				if (_style == MenuStyle.OfficeXP)
 				{
@@ -551,7 +551,7 @@ namespace QuasaVan.Tools
 					hlBrush.Dispose();
 				}
 			}
-			else if (di.Highlight && di.MenuCmd.Enabled)
+			else if (di.Highlight && (di.Chevron || di.MenuCmd.Enabled))
 			{
 				SolidBrush hlBrush = new SolidBrush(_highlightBackColor);
 				if (_style == MenuStyle.OfficeXP)
@@ -718,8 +718,8 @@ namespace QuasaVan.Tools
 					di.RectDraw.Top;
 				Point _location = new Point(di.RectDraw.Left, _y);
 				_location = PointToScreen(_location);
-				if (location.Y + size.Height > monitor.Height &&
-				    _location.Y >= size.Height)
+				if (location.Y + size.Height > monitor.Bottom &&
+				    _location.Y - monitor.Top >= size.Height)
 				{
 					_fDown = false;
 					Check = true;
@@ -838,7 +838,7 @@ namespace QuasaVan.Tools
 
 			if(idx == _menuOpenIdx)
 			{
-				if (!di.MenuCmd.Enabled)
+				if (!di.Chevron && !di.MenuCmd.Enabled)
 				{
 					di.Selected = false;
 					_menuOpenIdx = -1;
@@ -857,7 +857,7 @@ namespace QuasaVan.Tools
 			}
 			else
 			{
-				if (!di.MenuCmd.Enabled) return;
+				if (!di.Chevron && !di.MenuCmd.Enabled) return;
 				OpenMenu(idx, false);
 			}
 		}
@@ -884,13 +884,13 @@ namespace QuasaVan.Tools
 				{
 					((DrawInfo)_drawInfos[_menuOpenIdx]).Selected = false;
 					
-					if (((DrawInfo)_drawInfos[_menuOpenIdx]).MenuCmd.Enabled == true)
+					if (((DrawInfo)_drawInfos[_menuOpenIdx]).Chevron || ((DrawInfo)_drawInfos[_menuOpenIdx]).MenuCmd.Enabled == true)
 						fNeedRepaint = true;
 					previousIdx = _menuOpenIdx;
 					_menuOpenIdx = -1;
 					if (idx >= 0)
 					{
-						if (((DrawInfo)_drawInfos[idx]).MenuCmd.Enabled == true)
+						if (((DrawInfo)_drawInfos[idx]).Chevron || ((DrawInfo)_drawInfos[idx]).MenuCmd.Enabled == true)
 						{
 							OpenMenu(idx, false);
 							fNeedRepaint = true;
@@ -912,7 +912,7 @@ namespace QuasaVan.Tools
 				if (_menuHighlightIdx >= 0)
 				{
 					((DrawInfo)_drawInfos[_menuHighlightIdx]).Highlight = false;
-					if (((DrawInfo)_drawInfos[_menuHighlightIdx]).MenuCmd.Enabled == true)
+					if (((DrawInfo)_drawInfos[_menuHighlightIdx]).Chevron || ((DrawInfo)_drawInfos[_menuHighlightIdx]).MenuCmd.Enabled == true)
 					{
                         fNeedRepaint = true;
 					}
@@ -920,7 +920,7 @@ namespace QuasaVan.Tools
 				if (idx >= 0)
 				{
 					((DrawInfo)_drawInfos[idx]).Highlight = true;
-					if (((DrawInfo)_drawInfos[idx]).MenuCmd.Enabled == true)
+					if (((DrawInfo)_drawInfos[idx]).Chevron || ((DrawInfo)_drawInfos[idx]).MenuCmd.Enabled == true)
 					{
 						fNeedRepaint = true;
 					}
@@ -1148,7 +1148,23 @@ namespace QuasaVan.Tools
 			}
 			set
 			{
+				if (_menuCmds != null)
+				{
+					_menuCmds.Cleared -= new SenderHandler(menuCmdsCleared);
+					_menuCmds.Inserted -= new MenuCmdCollectionHandler(menuCmdsInserted);
+					_menuCmds.Removed -= new MenuCmdCollectionHandler(menuCmdsRemoved);
+					_menuCmds.MenuCmdChanged -= new MenuCmdCollectionHandler(menuCmdsChanged);
+				}
 				_menuCmds = value;
+				if (_menuCmds != null)
+				{
+					_menuCmds.Cleared += new SenderHandler(menuCmdsCleared);
+					_menuCmds.Inserted += new MenuCmdCollectionHandler(menuCmdsInserted);
+					_menuCmds.Removed += new MenuCmdCollectionHandler(menuCmdsRemoved);
+					_menuCmds.MenuCmdChanged += new MenuCmdCollectionHandler(menuCmdsChanged);
+					CalcMenuRects();
+				}
+				paint();
 			}
 		}
 
@@ -1445,7 +1461,7 @@ namespace QuasaVan.Tools
 					((DrawInfo)_drawInfos[_menuOpenIdx]).Selected = false;
 					fNeedPaint = true;
 				}
-				if (!((DrawInfo)_drawInfos[idx]).MenuCmd.Enabled)
+				if (!((DrawInfo)_drawInfos[idx]).Chevron && !((DrawInfo)_drawInfos[idx]).MenuCmd.Enabled)
 				{
 					((DrawInfo)_drawInfos[idx]).Selected = true;
 					if (fNeedPaint) 
