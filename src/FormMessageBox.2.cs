@@ -255,6 +255,7 @@ namespace QuasaVan.Tools {
             // MeasureString wraps the text to the maximum width, so long lines grow the height
             // rather than the width.
             SizeF size = g.MeasureString(this.label1.Text,this.Font,maxSize);
+            g.Dispose();
             // Within 30 px of the cap, the size is clamped to the cap and the text box scrolls
             // instead.
             if (size.Width > maxSize.Width-30) {
@@ -500,7 +501,7 @@ namespace QuasaVan.Tools {
                 return label1.Text;
             }
             set {
-                label1.Text = value.Replace("\n", "\r\n");
+                label1.Text = value.Replace("\r\n", "\n").Replace("\n", "\r\n");
             }
         }
 
