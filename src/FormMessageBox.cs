@@ -233,6 +233,7 @@ namespace QuasaVan.Tools
 			// bar.
 			SizeF max = new SizeF(r0.Width / 3, s.Bounds.Height / 2);
 			SizeF ret = gr.MeasureString(label1.Text, this.Font, max);
+			gr.Dispose();
 			if (ret.Width > max.Width - 30)
 			{
 				ret.Width = max.Width;
@@ -451,7 +452,7 @@ namespace QuasaVan.Tools
 			get { return label1.Text; }
 			// Converts bare line feeds to CR-LF, because the multiline TextBox breaks lines only
 			// on CR-LF.
-			set { label1.Text = value.Replace("\n", "\r\n"); }
+			set { label1.Text = value.Replace("\r\n", "\n").Replace("\n", "\r\n"); }
 		}
 		[Browsable(false)]
 		public string Title
