@@ -609,9 +609,9 @@ namespace QuasaVan.Tools
       ls.BorderColor = this.BorderColor;
       ls.ButtonColor = this.ButtonColor;
       ls.ButtonDisabledColor = this.ButtonDisabledColor;
-      // The stored array always has sixteen entries, so the setter keeps this same array instance
-      // instead of copying it.
-      ls.CustomColors = this.CustomColors;
+      // The stored array always has sixteen entries, so the setter would keep the instance it is
+      // given; a copy is passed so each skin has its own array.
+      ls.CustomColors = (Color[])this.CustomColors.Clone();
       ls.HighlightColor = this.HighlightColor;
       ls.ListViewBackColor = this.ListViewBackColor;
       ls.ListViewTextColor = this.ListViewTextColor;
