@@ -374,8 +374,8 @@ namespace QuasaVan.Tools
             skin.ButtonColor = this.ButtonColor;
             skin.ButtonDisabledColor = this.ButtonDisabledColor;
             // The source array is always sixteen long, so the setter takes its exact-length branch
-            // and both skins end up holding the same array instance.
-            skin.CustomColors = this.CustomColors;
+            // and stores the copy passed here, leaving each skin with its own array.
+            skin.CustomColors = (Color[])this.CustomColors.Clone();
             skin.HighlightColor = this.HighlightColor;
             skin.ListViewBackColor = this.ListViewBackColor;
             skin.ListViewTextColor = this.ListViewTextColor;
