@@ -265,6 +265,7 @@ namespace QuasaVan.Tools
             if (j >= this.Count) this.Insert(this.Count,mc);
             else
             {
+              this[j].PropertyChange -= new PropertyChangeHandler(menuCmdPropertyChange);
               this.RemoveAt(j);
               this.Insert(j,mc);
             }
@@ -288,6 +289,7 @@ namespace QuasaVan.Tools
               {
                 // A childless existing item becomes the first child of a new item that carries the
                 // incoming text. The incoming children are then merged after it.
+                mcOriginal.PropertyChange -= new PropertyChangeHandler(menuCmdPropertyChange);
                 this.RemoveAt(j);
                 MenuCmd mcEmpty = new MenuCmd(mc.Text);
                 mcEmpty.MenuCmds.Add(mcOriginal);
@@ -1034,7 +1036,7 @@ namespace QuasaVan.Tools
           {
             this.BranodexGridView.Grid.Columns[this.Index].Width = value;
           }
-          this.BranodexGridView.UIChanged();
+          if (this.BranodexGridView != null) this.BranodexGridView.UIChanged();
         }
       }
     }
