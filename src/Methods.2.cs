@@ -260,10 +260,12 @@ namespace QuasaVan.Tools {
             Pen newPen = new Pen(SystemColors.ControlDarkDark);
             g.DrawLine(newPen, left + 1, top + 1, right - 3, top + 1);
             g.DrawLine(newPen, left + 1, top + 1, left+ 1, bottom - 3);
+            newPen.Dispose();
 
             newPen = new Pen(SystemColors.ControlDark);
             g.DrawLine(newPen, left, top, right - 2, top);
             g.DrawLine(newPen, left, top, left, bottom - 2);
+            newPen.Dispose();
 
             newPen = new Pen(ControlPaint.Light(c.BackColor));
             g.DrawLine(newPen, left + 1, bottom - 2, right - 2, bottom - 2);
@@ -546,7 +548,9 @@ namespace QuasaVan.Tools {
 			
 			try {
                 WinApi.SHGetFileInfo(fi.FullName, (int)fi.Attributes, out finfo, sizeFinfo, uFlags);
-                return Icon.FromHandle(finfo.hIcon);
+                Icon icon = (Icon) Icon.FromHandle(finfo.hIcon).Clone();
+                DestroyIcon(finfo.hIcon);
+                return icon;
             }
 			catch {
 				return null;
@@ -560,7 +564,9 @@ namespace QuasaVan.Tools {
 
             try {
 				WinApi.SHGetFileInfo(strFilename, 0, out finfo, sizeFinfo, uFlags);
-                return Icon.FromHandle(finfo.hIcon);
+                Icon icon = (Icon) Icon.FromHandle(finfo.hIcon).Clone();
+                DestroyIcon(finfo.hIcon);
+                return icon;
             }
             catch {
                 return null;
@@ -578,7 +584,9 @@ namespace QuasaVan.Tools {
 			
 			try {
                 WinApi.SHGetFileInfo(pidl, 0, out finfo, sizeFinfo, uFlags);
-                return Icon.FromHandle(finfo.hIcon);
+                Icon icon = (Icon) Icon.FromHandle(finfo.hIcon).Clone();
+                DestroyIcon(finfo.hIcon);
+                return icon;
 			}
 			catch {
 				return null;
@@ -744,8 +752,9 @@ namespace QuasaVan.Tools {
         public static bool LoadRegistry(string filename) {
             // Open the file and check for its format
             // Note:  Only supporting Windows 4, version 4
+            StreamReader sr = null;
             try {
-                StreamReader sr = File.OpenText(filename);
+                sr = File.OpenText(filename);
                 string s;
                 int index;
 
@@ -755,7 +764,7 @@ namespace QuasaVan.Tools {
                 }
                 else {
                     // Read through the file and import the registry
-                    while ((s = sr.ReadLine()) != null) {
+                    while ((s != null && s.StartsWith("[")) || (s = sr.ReadLine()) != null) {
                         // Look for a section 
                         if (s.StartsWith("[")) {
                             // Create a directory, starting at the root
@@ -817,6 +826,7 @@ namespace QuasaVan.Tools {
                                     keyValue = keyValue.Substring(1, keyValue.Length - 2);
                                     keyValue = keyValue.Replace(@"\\", @"\");
                                     keyValue = keyValue.Replace("\\\"", "\"");
+                                    keyValue = keyValue.Replace(@"\'", "'");
 
                                     currReg.SetValue(keyName, keyValue);
                                 }
@@ -835,6 +845,11 @@ namespace QuasaVan.Tools {
                 string error = e.Message;
                 return false;
             }
+            finally {
+                if (sr != null) {
+                    sr.Close();
+                }
+            }
 
             return true;
         }
@@ -842,20 +857,29 @@ namespace QuasaVan.Tools {
         public static DialogResult MessageBox(string msg) {
             FormMessageBox m = new FormMessageBox();
             m.Message = msg;
-            return Methods.ShowDialog(m, null);
+            return ShowMessageBox(m, null);
         }
 
         public static DialogResult MessageBox(string msg, GalveVel skin) {
             FormMessageBox m = new FormMessageBox();
             m.Message = msg;
-            return Methods.ShowDialog(m, skin);
+            return ShowMessageBox(m, skin);
         }
 
         public static DialogResult MessageBox(string msg, string title, GalveVel skin) {
             FormMessageBox m = new FormMessageBox();
             m.Message = msg;
             m.Title = title;
-            return Methods.ShowDialog(m, skin);
+            return ShowMessageBox(m, skin);
+        }
+
+        private static DialogResult ShowMessageBox(FormMessageBox m, GalveVel skin) {
+            try {
+                return Methods.ShowDialog(m, skin);
+            }
+            finally {
+                m.Dispose();
+            }
         }
 
         public static DialogResult MessageBox(string msg, string title, MessageBoxButtons buttons, 
@@ -864,7 +888,7 @@ namespace QuasaVan.Tools {
             m.Message = msg;
             m.Title = title;
             m.MessageBoxButtons = buttons;
-            return Methods.ShowDialog(m, skin);
+            return ShowMessageBox(m, skin);
         }
 
         public static DialogResult MessageBox(string msg, string title, MessageBoxButtons buttons, 
@@ -874,7 +898,7 @@ namespace QuasaVan.Tools {
             m.Title = title;
             m.MessageBoxButtons = buttons;
             m.MessageBoxIcon = icon;
-            return Methods.ShowDialog(m, skin);
+            return ShowMessageBox(m, skin);
         }
 
         public static DialogResult MessageBox(string msg, string title, MessageBoxButtons buttons, 
@@ -885,7 +909,7 @@ namespace QuasaVan.Tools {
             m.MessageBoxButtons = buttons;
             m.MessageBoxIcon = icon;
             m.MessageBoxDefaultButton = button;
-            return Methods.ShowDialog(m, skin);
+            return ShowMessageBox(m, skin);
         }
 
         public static void PropogateSkin(Control ctl, GalveVel s) {
@@ -967,7 +991,7 @@ namespace QuasaVan.Tools {
         public static void ResetMouseHover(IntPtr handle, int initialDelay) {
             // Get window and reset the events
             TRACKMOUSEEVENT tme = new TRACKMOUSEEVENT();
-            tme.cbSize = 16;
+            tme.cbSize = (uint)Marshal.SizeOf(tme);
             tme.dwFlags = TrackEventFlags.TME_HOVER;
             tme.hWnd = handle;
             tme.dwHoverTime = Convert.ToUInt16(initialDelay);
@@ -1052,8 +1076,9 @@ namespace QuasaVan.Tools {
         /// <param name="reg">Registry key to serialize</param>
         /// <returns>True if successful, otherwise false</returns>
         public static bool SerializeRegistry(string filename, RegistryKey reg) {
+            StreamWriter sw = null;
             try {
-                StreamWriter sw = File.CreateText(filename);
+                sw = File.CreateText(filename);
 
                 // Write registry header
                 sw.Write("REGEDIT4\n\n[" + reg.Name + "]\n");
@@ -1063,6 +1088,11 @@ namespace QuasaVan.Tools {
             catch (Exception e) {
                 string error = e.Message;
                 return false;
+            }
+            finally {
+                if (sw != null) {
+                    sw.Close();
+                }
             }
 
             return true;
@@ -1085,9 +1115,10 @@ namespace QuasaVan.Tools {
             // Generate all sub-keys
             string[] subKeys = reg.GetSubKeyNames();
             foreach (string subKeyName in subKeys) {
-                RegistryKey subKeyReg = reg.CreateSubKey(subKeyName);
+                RegistryKey subKeyReg = reg.OpenSubKey(subKeyName);
                 sw.Write("\n[" + subKeyReg.Name + "]\n");
                 SerializeRegistryLoop(sw, subKeyReg);
+                subKeyReg.Close();
             }
         }
 
@@ -1151,6 +1182,9 @@ namespace QuasaVan.Tools {
             Int32 i = Convert.ToInt32(ui);
             return i + Int32.MinValue;
         }
+
+        [DllImport("user32.dll")]
+        private static extern bool DestroyIcon(IntPtr hIcon);
 
         private static IShellFolder _desktopFolder = null;
         private static string _desktopFolderName = "Desktop";
