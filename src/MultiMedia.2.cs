@@ -17,6 +17,7 @@ namespace QuasaVan.Tools
 		private bool _fRecording=false;
 		private bool _fRecordToTemp=true;
 		private bool _fRecordWritingStarted=false;
+		private bool _fInited=false;
 
 		private static int nInited=0;
 		private byte[] _bigBuffer=null;
@@ -74,6 +75,8 @@ namespace QuasaVan.Tools
 			if (!result)
 			{
 				int iErrorCode=Bass.BASS_ErrorGetCode();
+				_recordProcHandler=new RECORDPROC(RecordCallback);
+				_wmaEncodeHandler=new WMENCODEPROC(WmaEncoderCallback);
 				return;
 			}
 			Bass.BASS_RecordInit(0);
@@ -119,6 +122,7 @@ namespace QuasaVan.Tools
 			}
 		  }		  
 		  nInited++;
+		  _fInited=true;
 		  _recordProcHandler=new RECORDPROC(RecordCallback);
 		  _wmaEncodeHandler=new WMENCODEPROC(WmaEncoderCallback);
 		}
@@ -127,6 +131,7 @@ namespace QuasaVan.Tools
 		//-----
 		public void Dispose()
 		{
+			if (!_fInited) return;
 			try
 			{
 				if (--nInited==0)
@@ -226,6 +231,9 @@ namespace QuasaVan.Tools
 		{
 		    if ((_hPlay!=0) && (!PlayState.Equals(ChannelState.Stopped))) return 0;
 			if ((_playTimer!=null) && (_playTimer.Enabled)) _playTimer.Stop();
+			if (_playTimer!=null) _playTimer.Dispose();
+			if (_hPlay!=0) Bass.BASS_StreamFree(_hPlay);
+			_hPlay=0;
 		    try
 		    {
 		      // create the stream
@@ -251,6 +259,8 @@ namespace QuasaVan.Tools
 					_playTimer.Tick+=new EventHandler(playTimerTick);
 					return _hPlay;
 				}
+				Bass.BASS_StreamFree(_hPlay);
+				_hPlay=0;
 			  }
 			  else
 			  {
@@ -363,7 +373,7 @@ namespace QuasaVan.Tools
 		{
 			if (this.PlayState.Equals(ChannelState.Paused))
 			{
-				_playTimer.Interval=Convert.ToInt32((PlayPosition*_msPlay)/_lenPlay)+300;
+				_playTimer.Interval=Convert.ToInt32(((_lenPlay-PlayPosition)*_msPlay)/_lenPlay)+300;
 				if (Bass.BASS_ChannelPlay(_hPlay,false))
 				{
 					_playTimer.Start();
@@ -412,6 +422,13 @@ namespace QuasaVan.Tools
 				}
 				catch
 				{
+					try
+					{
+						_fsRecord.Close();
+					}
+					catch
+					{
+					}
 					Methods.MessageBox("Error closing .wav file. May be out of disk space.","Write Error",
 						MessageBoxButtons.OK,_skin);
 					return(false);
