@@ -136,7 +136,7 @@ namespace QuasaVan.Tools {
 			_shortcutFormat.LineAlignment = StringAlignment.Far;
 
 			if (bmpCheck == null) {
-				Assembly a = Assembly.GetAssembly(GetType());
+				Assembly a = Assembly.GetAssembly(typeof(PopupMenu));
 				System.IO.Stream s = a.GetManifestResourceStream("QuasaVan.Tools.Resources.MenuCheck.bmp");
 				bmpCheck = new Bitmap(s);
 				bmpCheck.MakeTransparent(Color.Yellow);
@@ -197,6 +197,9 @@ namespace QuasaVan.Tools {
 			}
 			_menuSelected = menu;
 			DestroyMe();
+			if (_parentMenu == null) {
+				menu.OnClick();
+			}
 		}
 		
 		private void CalcMenuRects() {
@@ -277,7 +280,7 @@ namespace QuasaVan.Tools {
 				}
 				Rectangle rectScreen;
 				if (hWndSizer != IntPtr.Zero) {
-					Screen screen = Screen.FromHandle(Handle);
+					Screen screen = Screen.FromPoint(_location);
 					rectScreen = screen.Bounds;
 				} else {
 					rectScreen = Screen.PrimaryScreen.Bounds;
@@ -331,6 +334,7 @@ namespace QuasaVan.Tools {
 					_heightShadow = 0;
 				}
 			}
+			fBold.Dispose();
 			_fCalcsDone = true;
 		}
 
@@ -371,10 +375,12 @@ namespace QuasaVan.Tools {
 
 			if (_style.Equals(MenuStyle.OfficeXP)) {
 				if (!_labelText.Equals("")) {
+					brush.Dispose();
 					brush = new SolidBrush(_labelBackColor);
 					Rectangle labelRect = new Rectangle(rect.Left + 1, rect.Top + 1,
 						_widthLabel, rect.Height - 2);
 					g.FillRectangle(brush, labelRect);
+					brush.Dispose();
 					brush = new SolidBrush(_labelTextColor);
 					if (_labelTextUpright) {
 						DrawUprightString(g, _labelText, _labelFont,
@@ -392,6 +398,7 @@ namespace QuasaVan.Tools {
 					}
 				}
 
+				brush.Dispose();
 				brush = new SolidBrush(SystemColors.Control);
 				g.FillRectangle(brush, _leftCheck, rect.Top + 1,
 					_widthCheck, rect.Height - 2);
@@ -511,7 +518,7 @@ namespace QuasaVan.Tools {
 
 			// Menu text
 			if (menu.Enabled) {
-				if (di.Highlight || _style == MenuStyle.OfficeXP) {
+				if (!di.Highlight || _style == MenuStyle.OfficeXP) {
 					brush = new SolidBrush(_foreColor);
 				} else {
 					brush = new SolidBrush(_highlightTextColor);
@@ -539,6 +546,9 @@ namespace QuasaVan.Tools {
 
 			// Now draw the image
 			brush.Dispose();
+			if (menu.Default) {
+				font.Dispose();
+			}
 			
 			if (menu.Checked) {
 				// draw check
@@ -594,7 +604,7 @@ namespace QuasaVan.Tools {
 							Color c2 = Color.FromArgb(0, 0, 0, 0);
 							for (int x = 0; x < img.Width; x++) {
 								for (int y = 0; y < img.Height; y++) {
-									if (bmp2.GetPixel(x, y) != c2) {
+									if (bmp2.GetPixel(x, y).A != c2.A) {
 										bmp2.SetPixel(x, y, c1);
 									}
 								}
@@ -608,6 +618,7 @@ namespace QuasaVan.Tools {
 							} else {
 								g.DrawImage(bmp, rectBmp);
 							}
+							bmp2.Dispose();
 						} else if (_style == MenuStyle.OfficeXP) {
 							// make the image lighter for XP style
 							Bitmap bmp2 = new Bitmap(img);
@@ -615,7 +626,7 @@ namespace QuasaVan.Tools {
 							for (int x = 0; x < bmp2.Width; x++) {
 								for (int y = 0; y < bmp2.Height; y++) {
 									Color c = bmp2.GetPixel(x, y);
-									if (c != cTrans) {
+									if (c.A != cTrans.A) {
 										Color cNew = Color.FromArgb(
 											c.R + 76 - ((c.R + 32) / 64) * 19,
 											c.G + 76 - ((c.G + 32) / 64) * 19,
@@ -629,6 +640,7 @@ namespace QuasaVan.Tools {
 							} else {
 								g.DrawImage(bmp2, rectBmp);
 							}
+							bmp2.Dispose();
 						} else {
 							if (blUnScaled) {
 								g.DrawImageUnscaled(bmp, rectBmp);
@@ -640,6 +652,7 @@ namespace QuasaVan.Tools {
 						ControlPaint.DrawImageDisabled(g, img,
 							rectBmp.Left, rectBmp.Top, SystemColors.HighlightText);
 					}
+					bmp.Dispose();
 				}
 			}
 			
@@ -760,7 +773,7 @@ namespace QuasaVan.Tools {
 						DrawInfo di = (DrawInfo)_drawInfos[_menuHighlightIdx];
 						if (di.MenuCmd != null && di.MenuCmd.MenuCmds.Count > 0) {
 							OpenSubmenu(di);
-							WinApi.PostMessage(_curChildMenu.Handle, WM_KEYDOWN, (int)Keys.Down, 0);
+							_pm.SelectFirst = true;
 							return true;
 						}
 					}
@@ -775,7 +788,12 @@ namespace QuasaVan.Tools {
 				}
 				case Keys.Enter: {
 					if (_menuHighlightIdx >= 0) {
-						SelectMenu(_menuHighlightIdx);
+						DrawInfo di = (DrawInfo)_drawInfos[_menuHighlightIdx];
+						if (di.MenuCmd != null && di.MenuCmd.MenuCmds.Count > 0 && di.MenuCmd.Enabled) {
+							OpenSubmenu(di);
+						} else {
+							SelectMenu(_menuHighlightIdx);
+						}
 					}
 					break;
 				}
@@ -926,7 +944,7 @@ namespace QuasaVan.Tools {
 			if (!_fFirstMouseOver) {
 				// We need this feature to generate WM_MOUSEHOVERs.
 				TRACKMOUSEEVENT tme = new TRACKMOUSEEVENT();
-				tme.cbSize = 16;
+				tme.cbSize = (uint)Marshal.SizeOf(tme);
 				tme.dwFlags = TrackEventFlags.TME_HOVER | TrackEventFlags.TME_LEAVE;
 				tme.hWnd = Handle;
 				tme.dwHoverTime = unchecked((uint)-1);
@@ -1016,9 +1034,9 @@ namespace QuasaVan.Tools {
 			Rectangle rectScreen = screen.Bounds;
 
 			bool fMove = false;
-			if (ptPopup.Y + size.Height > rectScreen.Height) {
-				if (ptPopup.Y + di.RectDraw.Height >= size.Height) {
-					_fDown = false;
+			if (ptPopup.Y + size.Height > rectScreen.Bottom) {
+				if (ptPopup.Y + di.RectDraw.Height - rectScreen.Top >= size.Height) {
+					_pm.Down = false;
 					fMove = true;
 					ptPopup.Y = ptPopup.Y - size.Height + di.RectDraw.Height;
 				}
@@ -1355,6 +1373,7 @@ namespace QuasaVan.Tools {
 		public void CloseChild() {
 			if (_menuOpenIdx >= 0) {
 				_curChildMenu.Dispose();
+				_timerShow.Stop();
 				_curChildMenu = null;
 				DrawInfo di = (DrawInfo)_drawInfos[_menuOpenIdx];
 				di.Selected = false;
@@ -1465,6 +1484,7 @@ namespace QuasaVan.Tools {
 		#region Destructor
 
 		public void Dispose() {
+			_timerShow.Stop();
 			if (_curChildMenu != null) {
 				_curChildMenu.Dispose();
 			}
@@ -1617,6 +1637,8 @@ namespace QuasaVan.Tools {
 
 				if (_drawInfos.Count == 0) {
 					WinApi.EndPaint(Handle, ref ps);
+					g.Dispose();
+					bmp.Dispose();
 					return;
 				}
 
@@ -1627,6 +1649,7 @@ namespace QuasaVan.Tools {
 			Graphics g2 = Graphics.FromHwnd(Handle);
 			g2.DrawImageUnscaled(bmp, 0, 0);
 			g2.Dispose();
+			bmp.Dispose();
 			_fShadowDrawn = true;
 			WinApi.EndPaint(Handle, ref ps);
 		}
