@@ -214,7 +214,7 @@ namespace QuasaVan.Tools
 			// Only the first instance loads the shared bitmaps; later instances reuse them.
 			if (bmpCheck == null)
 			{
-				Assembly myAssembly = Assembly.GetAssembly(this.GetType());
+				Assembly myAssembly = Assembly.GetAssembly(typeof(PopupMenu));
 				Stream myStream;
 				myStream = myAssembly.GetManifestResourceStream("QuasaVan.Tools.Resources.MenuCheck.bmp");
 				bmpCheck = new Bitmap(myStream);
@@ -296,7 +296,8 @@ namespace QuasaVan.Tools
 		
 		/// <summary>
 		/// Separators and disabled items are ignored. A submenu hands the choice to its parent and
-		/// posts SELECT_MENU_ITEM so the parent passes it on, then closes itself.
+		/// posts SELECT_MENU_ITEM so the parent passes it on, then closes itself; a menu with no
+		/// parent closes and then runs the command's OnClick.
 		/// </summary>
 		private void SelectMenu(int idx)
 		{
@@ -316,6 +317,8 @@ namespace QuasaVan.Tools
 
 			_menuSelected = menuCmd;
 			DestroyMe();
+			if (_parentMenu == null)
+				menuCmd.OnClick();
 		}
 		public void Show()
 		{
@@ -486,7 +489,7 @@ namespace QuasaVan.Tools
 				Rectangle rect;
 				if (hWnd != IntPtr.Zero)
 				{
-					Screen sc = Screen.FromHandle(this.Handle);
+					Screen sc = Screen.FromPoint(_location);
 					rect = sc.Bounds;
 				}
 				else
@@ -553,6 +556,7 @@ namespace QuasaVan.Tools
 					_heightShadow = 0;
 				}
 			}
+			boldFont.Dispose();
 			_fCalcsDone = true;
 		}
 
@@ -576,6 +580,7 @@ namespace QuasaVan.Tools
 			// HDC is held cannot be drawn on.
 			g.ReleaseHdc(hdcSource);
 			imgVShadow.ReleaseHdc(hdcVShadow);
+			imgVShadow.Dispose();
 
 			if (!status)
 				bmp = null;
@@ -621,9 +626,11 @@ namespace QuasaVan.Tools
 				// fill in label
 				if (!_labelText.Equals(""))
 				{
+					brush.Dispose();
 					brush = new SolidBrush(_labelBackColor);
 					Rectangle rect2 = new Rectangle(rect.Left+1, rect.Top + 1, _widthLabel, rect.Height - 2);
 					g.FillRectangle(brush, rect2);
+					brush.Dispose();
 					brush = new SolidBrush(_labelTextColor);
 					if (_labelTextUpright)
 					{
@@ -646,6 +653,7 @@ namespace QuasaVan.Tools
 				}
 
 				// fill in where check marks are
+				brush.Dispose();
 				brush = new SolidBrush(SystemColors.Control);
 				g.FillRectangle(brush, _leftCheck, rect.Top + 1, _widthCheck, rect.Height - 2);
 
@@ -791,9 +799,9 @@ namespace QuasaVan.Tools
 			Brush br;
 			if (mc.Enabled)
 			{
-				// Standard style draws enabled highlighted text in the fore colour and other
-				// enabled text in the highlight text colour; OfficeXP always uses the fore colour.
-				if (di.Highlight || _style.Equals(MenuStyle.OfficeXP))
+				// Standard style draws enabled highlighted text in the highlight text colour and
+				// other enabled text in the fore colour; OfficeXP always uses the fore colour.
+				if (!di.Highlight || _style.Equals(MenuStyle.OfficeXP))
 					br = new SolidBrush(_foreColor);
 				else
 					br = new SolidBrush(_highlightTextColor);
@@ -817,6 +825,8 @@ namespace QuasaVan.Tools
 			if (!mc.Shortcut.Equals(Shortcut.None))
 				g.DrawString(sh, f, br, rectShortcut);
 			br.Dispose();
+			if (mc.Default)
+				f.Dispose();
 
 			if (mc.Checked)
 			{
@@ -892,7 +902,7 @@ namespace QuasaVan.Tools
 							Color transp = Color.FromArgb(0, 0, 0, 0);
 							for (int i = 0; i < img.Width; i++)
 								for (int j = 0; j < img.Height; j++)
-									if (!(bm2.GetPixel(i, j) == transp))
+									if (!(bm2.GetPixel(i, j).A == transp.A))
 										bm2.SetPixel(i,j, med);
 							
 							// The grey silhouette goes one pixel down and right of the centred
@@ -907,6 +917,7 @@ namespace QuasaVan.Tools
 							}
 							else
 								g.DrawImage(bm, rect);
+							bm2.Dispose();
 						}
 						else if (_style.Equals(MenuStyle.OfficeXP))
 						{
@@ -917,7 +928,7 @@ namespace QuasaVan.Tools
 								for (int j = 0; j < bm2.Height; j++)
 								{
 									Color c = bm2.GetPixel(i, j);
-									if (!(c == transp))
+									if (!(c.A == transp.A))
 									{
 										// Each channel becomes c + 76 - ((c + 32) / 64) * 19 with
 										// integer division, which keeps results between 76 and
@@ -931,6 +942,7 @@ namespace QuasaVan.Tools
 								g.DrawImageUnscaled(bm2, rect);
 							else
 								g.DrawImage(bm2, rect);
+							bm2.Dispose();
 						}
 						else if (fMultipleOf18)
 							g.DrawImageUnscaled(bm, rect);
@@ -939,6 +951,7 @@ namespace QuasaVan.Tools
 					}
 					else			// disabled
 						ControlPaint.DrawImageDisabled(g, img, rect.Left, rect.Top, SystemColors.HighlightText);
+					bm.Dispose();
 				}
 			}
 
@@ -1086,9 +1099,9 @@ namespace QuasaVan.Tools
 						if ((di.MenuCmd != null) && (di.MenuCmd.MenuCmds.Count > 0))
 						{
 							OpenSubmenu(di);
-							// The posted Down lets the new child highlight its first enabled item
-							// once it handles messages.
-							WinApi.PostMessage(_curChildMenu.Handle, WM.KEYDOWN, (int) Keys.Down, 0);		// step into submenu
+							// The child posts itself a Down when the timer shows it, so it
+							// highlights its first enabled item.
+							_pm.SelectFirst = true;		// step into submenu
 							return true;
 						}
 					}
@@ -1104,7 +1117,13 @@ namespace QuasaVan.Tools
 					break;
 				case Keys.Return:
 					if (_menuHighlightIdx >= 0)
-						SelectMenu(this._menuHighlightIdx);
+					{
+						DrawInfo di = (DrawInfo) _drawInfos[_menuHighlightIdx];
+						if ((di.MenuCmd != null) && (di.MenuCmd.MenuCmds.Count > 0) && di.MenuCmd.Enabled)
+							OpenSubmenu(di);
+						else
+							SelectMenu(this._menuHighlightIdx);
+					}
 					break;
 				case Keys.Escape:
 					if (_parentMenu != null)
@@ -1302,7 +1321,7 @@ namespace QuasaVan.Tools
 				TRACKMOUSEEVENT tme = new TRACKMOUSEEVENT();
 				// dwHoverTime of all ones asks for the system default hover delay; TME_LEAVE
 				// brings the WM_MOUSELEAVE that clears _fFirstMouseOver.
-				tme.cbSize = 16;
+				tme.cbSize = (uint)System.Runtime.InteropServices.Marshal.SizeOf(tme);
 				tme.dwFlags = TrackEventFlags.TME_HOVER | TrackEventFlags.TME_LEAVE;
 				tme.hWnd = Handle;
 				tme.dwHoverTime = unchecked((uint)-1);
@@ -1421,11 +1440,11 @@ namespace QuasaVan.Tools
 			bool fMove = false;
 			
 			// if hanging off bottom, push up
-			if ((pt.Y + s.Height) > rect.Height)
+			if ((pt.Y + s.Height) > rect.Bottom)
 			{
-				if ((pt.Y + di.RectDraw.Height) >= s.Height)
+				if ((pt.Y + di.RectDraw.Height - rect.Top) >= s.Height)
 				{
-					_fDown = false;
+					_pm.Down = false;
 					fMove = true;
 					// Flipping up lines the child's bottom up with the row's bottom; the first
 					// check makes sure there is room above for it.
@@ -1627,6 +1646,8 @@ namespace QuasaVan.Tools
 				{
 					// With no rows, painting ends without copying the buffer onto the window.
 					WinApi.EndPaint(Handle, ref ps);
+					g.Dispose();
+					bmpImage.Dispose();
 					return;
 				}
 
@@ -1642,6 +1663,7 @@ namespace QuasaVan.Tools
 				_fShadowDrawn = true;
 				WinApi.EndPaint(Handle, ref ps);
 			}
+			bmpImage.Dispose();
 		}
 
 		private void timerShowTick(object sender, EventArgs e)
@@ -1911,6 +1933,7 @@ namespace QuasaVan.Tools
 			if (_menuOpenIdx >= 0)
 			{
 				_curChildMenu.Dispose();
+				_timerShow.Stop();
 				_curChildMenu = null;
 				DrawInfo di = (DrawInfo) _drawInfos[_menuOpenIdx];
 				di.Selected = false;
@@ -2071,6 +2094,7 @@ namespace QuasaVan.Tools
 		/// </summary>
 		public void Dispose()
 		{
+			_timerShow.Stop();
 			if (_curChildMenu != null)
 				_curChildMenu.Dispose();
 			WinApi.ShowWindow(Handle, ShowWindowStyles.SW_HIDE);
