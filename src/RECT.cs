@@ -56,7 +56,7 @@ namespace QuasaVan.Tools {
 		/// </summary>
 		/// <returns>The Rectangle structure equivalent to the RECT.</returns>
 		public Rectangle ToRectangle() {
-			return new Rectangle(this.Left, this.Top, this.Right, this.Bottom - 1);
+			return new Rectangle(this.Left, this.Top, this.Right - this.Left, this.Bottom - this.Top);
 		}
 
 
