@@ -193,7 +193,7 @@ namespace QuasaVan.Tools
 			}
 		}
 
-		[Category("Appearance"),Description("Determines if the Pin button will be down for this TabItem and the Font will be underlined."),DefaultValue(true)]
+		[Category("Appearance"),Description("Determines if the Pin button will be down for this TabItem and the Font will be underlined."),DefaultValue(false)]
 		public bool Pinned
 		{
 			set
@@ -232,7 +232,7 @@ namespace QuasaVan.Tools
 		{
 			set
 			{
-				if(!_text.Equals(value))
+				if(!string.Equals(_text, value))
 				{
 					base.Text = _text = value;
 					OnPropertyChange(TabItemProperty.Text);
