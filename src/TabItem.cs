@@ -255,7 +255,7 @@ namespace QuasaVan.Tools {
 		/// <summary>Determines if the Pin button will be down for this TabItem and the Font will be underlined.</summary>
 		[Category("Appearance")]
 		[Description("Determines if the Pin button will be down for this TabItem and the Font will be underlined.")]
-		[DefaultValue(true)]
+		[DefaultValue(false)]
 		public bool Pinned{
 			get{
 				return _pinned;
@@ -301,7 +301,7 @@ namespace QuasaVan.Tools {
 			set{
 				// String Equals is ordinal, so a change of case alone counts as new text and
 				// raises the event.
-				if(!_text.Equals(value)){
+				if(!string.Equals(_text,value)){
 					_text=value;
 					base.Text=value;
 					OnPropertyChange(TabItemProperty.Text);
