@@ -63,6 +63,11 @@ namespace QuasaVan.Tools
 			{
 				Clearing(this);
 			}
+			foreach (TabItem ti in InnerList)
+			{
+				if (ti != null)
+					ti.PropertyChange-=new PropertyChangeHandler(tabItemPropertyChange);
+			}
 		}
 
 		protected override void OnClearComplete()
