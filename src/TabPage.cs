@@ -41,7 +41,7 @@ namespace QuasaVan.Tools {
 
 		/// <summary>The text string that will appear on the TabItem for this tabpage.</summary>
 		[Localizable(true)]
-		[DefaultValue("TabItem")]
+		[DefaultValue("")]
 		[Category("Appearance")]
 		[Description("Text that will appear on the tab for this TabPage.")]
 		public string Text{
