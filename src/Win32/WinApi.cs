@@ -146,7 +146,7 @@ namespace QuasaVan.Tools.Win32
 						 ShellFileInfoFlags flags);
 		[DllImport("Shell32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SHGetFileInfo(
-						 [MarshalAs(UnmanagedType.LPStr)] string strFile,
+						 [MarshalAs(UnmanagedType.LPTStr)] string strFile,
 						 int fileAttributes,
 						 out SHFILEINFO fileInfo,
 						 int countBytesFileInfo,
