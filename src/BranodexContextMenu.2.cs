@@ -107,7 +107,7 @@ namespace QuasaVan.Tools
             bool fChanged = false;
             
             if(p.Y + cmSize.Height > rScreen.Bottom
-                && p.Y >= cmSize.Height)
+                && p.Y - rScreen.Top >= cmSize.Height)
             {
                 fChanged = true;
                 p.Y -= cmSize.Height;
