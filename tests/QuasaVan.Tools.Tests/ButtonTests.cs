@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Threading;
 using Timer = System.Windows.Forms.Timer;
 using System.Windows.Forms;
@@ -89,5 +90,17 @@ public class ButtonTests
 			Assert.Empty(mono);
 		}
 		Application.ThreadException -= h;
+	}
+
+	class ToolButton : BranodexButton { }
+
+	[Fact]
+	public void AButtonSubclassFromAnotherAssemblyFindsItsDropArrow()
+	{
+		// The arrow is read by the first button built; clear it so this one reads it.
+		FieldInfo arrow = typeof(BranodexButton).GetField("dropArrow", BindingFlags.NonPublic | BindingFlags.Static);
+		arrow.SetValue(null, null);
+		using (ToolButton b = new ToolButton())
+			Assert.NotNull(arrow.GetValue(null));
 	}
 }
