@@ -250,6 +250,69 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ReturnOnASubmenuRowOpensItAndRightStepsIntoItsFirstRow()
+	{
+		List<string> log = new List<string>();
+		List<Exception> mono = new List<Exception>();
+		ThreadExceptionEventHandler h = (s, e) => mono.Add(e.Exception);
+		Application.ThreadException += h;
+		using (Form form = new Form())
+		{
+			MenuCmd file = Cmd("&File", log), more = Cmd("&More", log);
+			more.MenuCmds.AddRange(new MenuCmd[] { Cmd("&Deep", log), Cmd("D&eeper", log) });
+			file.MenuCmds.AddRange(new MenuCmd[] { Cmd("&New", log), more });
+			DalriViaBar bar = Bar(form, 300, file);
+			Focus(form);
+			Key(bar, WM_SYSKEYDOWN, Keys.F);		// File's drop-down, New selected
+			Assert.True(Pump(() => bar.ChildMenu != null && bar.ChildMenu.Handle != IntPtr.Zero, 2000));
+			IDalriVia popup = bar.ChildMenu;
+			Pump(() => false, 50);
+			Key(bar, WM_KEYDOWN, Keys.Down);		// More
+			Key(bar, WM_KEYDOWN, Keys.Return);		// opens More's submenu, chooses nothing
+			Assert.True(Pump(() => popup.ChildMenu != null && popup.ChildMenu.Handle != IntPtr.Zero, 2000));
+			Assert.Empty(log);
+			Key(bar, WM_KEYDOWN, Keys.Left);		// closes it, More stays highlighted
+			Assert.True(Pump(() => popup.ChildMenu == null, 2000));
+			Key(bar, WM_KEYDOWN, Keys.Right);		// opens it with Deep selected
+			Assert.True(Pump(() => popup.ChildMenu != null && popup.ChildMenu.Handle != IntPtr.Zero, 2000));
+			Pump(() => false, 50);
+			Key(bar, WM_KEYDOWN, Keys.Return);
+			Assert.True(Pump(() => log.Count == 1, 2000));
+			Assert.Equal("Deep", log[0]);
+			Assert.Empty(mono);
+		}
+		Application.ThreadException -= h;
+	}
+
+	[Fact]
+	public void APopupMenuWithNoParentClicksTheChosenCommand()
+	{
+		List<string> log = new List<string>();
+		PopupMenu menu = new PopupMenu();
+		menu.MenuCmds.AddRange(new MenuCmd[] { Cmd("&New", log), Cmd("&Open", log) });
+		menu.Location = new Point(100, 100);
+		menu.Show();
+		Click(menu.Handle, 40, 10);				// New, the first row
+		Assert.True(Pump(() => log.Count == 1, 2000));
+		Assert.Equal("New", log[0]);
+		Assert.Equal(IntPtr.Zero, menu.Handle);
+	}
+
+	[Fact]
+	public void MenuBarHearsACommandCollectionSetInPlaceOfItsOwn()
+	{
+		List<string> log = new List<string>();
+		using (Form form = new Form())
+		{
+			DalriViaBar bar = Bar(form, 300);
+			bar.MenuCmds = new MenuCmdCollection();
+			bar.MenuCmds.Add(Cmd("&Help", log));
+			Click(bar.Handle, 10, 5);
+			Assert.Equal(new[] { "Help" }, log);
+		}
+	}
+
+	[Fact]
 	public void AClickOutsideClosesADropDownAndAContextMenuShownOnMouseUp()
 	{
 		List<string> log = new List<string>();
