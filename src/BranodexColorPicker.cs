@@ -447,7 +447,8 @@ namespace QuasaVan.Tools
       /// </summary>
       protected override void Dispose( bool disposing )
       {
-         // Only managed cleanup here: components holds the tooltip.
+         // Only managed cleanup here: components holds the tooltip, and the bitmaps go after the
+         // controls that show them.
          if( disposing )
          {
             if(components != null)
@@ -456,6 +457,15 @@ namespace QuasaVan.Tools
             }
          }
          base.Dispose( disposing );
+         if( disposing )
+         {
+            imageBasicColors.Dispose();
+            imageColors.Dispose();
+            imageCustomColors.Dispose();
+            imageShades.Dispose();
+            imageWebColors.Dispose();
+            imageShadePtr.Dispose();
+         }
       }
 
       #region Component Designer generated code
@@ -1933,7 +1943,9 @@ namespace QuasaVan.Tools
       /// </summary>
       private void pictColorSamplePaint(object sender, System.Windows.Forms.PaintEventArgs e)
       {
-         e.Graphics.FillRectangle(new SolidBrush(Color.FromArgb(rValue,gValue,bValue)),pictColorSample.ClientRectangle);
+         SolidBrush br = new SolidBrush(Color.FromArgb(rValue,gValue,bValue));
+         e.Graphics.FillRectangle(br,pictColorSample.ClientRectangle);
+         br.Dispose();
          string	s = String.Format("#{0:X2}{1:X2}{2:X2}",rValue,gValue,bValue);
          Brush b;
          if (vPos > 150) 
