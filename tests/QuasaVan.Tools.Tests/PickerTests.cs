@@ -364,6 +364,8 @@ public class PickerTests
 			Raise(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 15 * 28 + 5, 13 * 24 + 5, 0));
 			Assert.Equal((char)255, chp.Character);
 			Assert.Equal("Character code: 255 (0xFF)", Find<Label>(chp, "labelCharCode").Text);
+			Raise(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 448, 336, 0));   // the frame's last pixel column and row
+			Assert.Equal((char)255, chp.Character);
 			Raise(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 500, 5, 0));
 			Raise(grid, "OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
 			Raise(grid, "OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, 5, 5, 0));
