@@ -80,6 +80,19 @@ public class FileDialogTests : IDisposable
 		Assert.Equal(DialogResult.OK, result);
 		Assert.Equal(Path.Combine(_sub, "d.log"), picker.FileName);
 		Assert.Equal("d.log", picker.DisplayName);
+		picker.CheckFileExists = false;
+		Timer again = new Timer { Interval = 100 };     // shown again, it starts in InitialDirectory
+		again.Tick += (s, e) =>
+		{
+			again.Stop();
+			Find<BranodexFileView>(picker, "branodexFileView1").CurrentFolder = _sub;
+			picker.FileName = "c";
+			Find<BranodexButton>(picker, "btnOpen").PerformClick();
+		};
+		again.Start();
+		Assert.Equal(DialogResult.OK, picker.ShowDialog());
+		Assert.Equal(Path.Combine(_sub, "c.log"), picker.FileName);
+		again.Dispose();
 		picker.Dispose();
 	}
 
