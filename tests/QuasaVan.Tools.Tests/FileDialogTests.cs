@@ -124,6 +124,11 @@ public class FileDialogTests : IDisposable
 			Assert.True(picker.Visible);
 			picker.FilterIndex = 1;
 			Assert.Equal(new[] { "sub", "a.txt", "b.log", "e.md" }, Names(view));
+			picker.AddExtension = true;
+			picker.CheckFileExists = false;
+			picker.FileName = "x";
+			Assert.Equal(Path.Combine(_dir, "x.md"), picker.FileName);     // not "x.*" from the "*.*" pattern
+			picker.CheckFileExists = true;
 			picker.FileName = "\"a.txt\" \"b.log\"";
 			Find<BranodexButton>(picker, "btnOpen").PerformClick();
 		});
