@@ -248,6 +248,11 @@ namespace QuasaVan.Tools
 				{
 					components.Dispose();
 				}
+			if (disposing && _alraTro != null)
+			{
+				_alraTro.Dispose();
+				_alraTro = null;
+			}
 			base.Dispose(disposing);
 		}
 
@@ -343,31 +348,34 @@ namespace QuasaVan.Tools
 
 			// Integer proportion of the inner width. Value 10 with 0..100 and width 96 gives
 			// 960/100 = 9 pixels. x1 keeps the bar's right edge to choose the text colour.
-			barRect.Width = ((curValue - min) * barRect.Width) / span;
+			barRect.Width = (int)(((long)curValue - min) * barRect.Width / span);
 			int x1 = barRect.Right;
 			g.FillRectangle(fore, barRect);
 			// Fills the unfilled part with BackColor, so a smaller Value clears the old bar.
 			if (barRect.Width != rect.Width)
 			{
 				barRect = new Rectangle(barRect.Right, barRect.Top, rect.Width - barRect.Width, barRect.Height);
+				fore.Dispose();
 				fore = new SolidBrush(this.BackColor);
 				g.FillRectangle(fore, barRect);
 			}
 			if (displayPercent)
 			{
 				// Truncates. With 20..80 and Value 50, the result is 30*100/60 = 50%.
-				int percent = ((curValue - min) * 100) / span;
+				int percent = (int)(((long)curValue - min) * 100 / span);
 				string percentString = percent.ToString() + "%";
 
 				SizeF stringSize = g.MeasureString(percentString, this.Font);
 				// If the text does not fit inside the inner rectangle, nothing more is drawn.
 				if ((stringSize.Width > rect.Width) || (stringSize.Height > rect.Height))
 				{
+					fore.Dispose();
 					return;
 				}
 				PointF drawPoint = new PointF(rect.Left + (rect.Width - stringSize.Width) / 2,
 					rect.Top + (rect.Height - stringSize.Height) / 2);
 
+				fore.Dispose();
 				// The reverse colour is used only when the text's rounded right edge lies within
 				// the filled bar, so the whole string sits over the bar.
 				if (Convert.ToInt32(drawPoint.X + stringSize.Width) <= x1)
