@@ -54,7 +54,7 @@ namespace QuasaVan.Tools
     }
 
     /// <summary>
-    /// The tooltip is released here rather than in Dispose, and only while its Handle is non-zero.
+    /// The tooltip is released here too, and only while its Handle is non-zero.
     /// </summary>
     ~BranodexPictureBox()
     {
@@ -66,14 +66,18 @@ namespace QuasaVan.Tools
     }
 
     /// <summary>
-    /// Only the designer container is released on explicit disposal; the tooltip is left to the
-    /// finalizer.
+    /// The designer container and the tooltip are released on explicit disposal.
     /// </summary>
     protected override void Dispose( bool disposing )
     {
       if( disposing && ( components != null ) )
       {
         components.Dispose();
+      }
+      if( disposing && ( _alraTro != null ) )
+      {
+        _alraTro.Dispose();
+        _alraTro = null;
       }
       base.Dispose( disposing );
     }
