@@ -98,6 +98,21 @@ public class PickerTests
 	}
 
 	[Fact]
+	public void FontPickerKeepsAnUnlistedSizeAndTakesTheChosenPosition()
+	{
+		BranodexFontPicker fp = new BranodexFontPicker();
+		fp.SelectedFont = new Font(FontFamily.Families[0].Name, 11f);
+		fp.ShowPosition = true;
+		RunModal(fp, delegate
+		{
+			Find<RadioButton>(fp, "radioBtnSuperscript").Checked = true;
+			Find<BranodexButton>(fp, "btnOK").PerformClick();
+		});
+		Assert.Equal(11f, fp.SelectedFont.Size);
+		Assert.Equal(PositionType.Superscript, fp.PositionType);
+	}
+
+	[Fact]
 	public void CharacterPickerReturnsTheCellClickedThenMovedByKeys()
 	{
 		BranodexCharacterPicker chp = new BranodexCharacterPicker();
