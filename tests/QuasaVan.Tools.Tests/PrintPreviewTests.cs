@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Printing;
+using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
 using QuasaVan.Tools;
@@ -77,6 +78,11 @@ public class PrintPreviewTests
 			ZoomItem(dlg, "ctxMenuZoomAuto").OnClick();
 			Assert.True(ppc.AutoZoom);
 			Assert.False(ZoomItem(dlg, "ctxMenuZoom200").Checked);
+			CultureInfo culture = CultureInfo.CurrentCulture;
+			CultureInfo.CurrentCulture = new CultureInfo("de-DE");           // a comma for the decimal point
+			try { ZoomItem(dlg, "ctxMenuZoom75").OnClick(); }
+			finally { CultureInfo.CurrentCulture = culture; }
+			Assert.Equal(0.75, ppc.Zoom);
 		});
 	}
 
@@ -106,6 +112,9 @@ public class PrintPreviewTests
 			// The page box is one-based; a start page the control won't keep is written back.
 			num.Value = 3;
 			Assert.Equal(2, ppc.StartPage);
+			num.Value = 0;                                            // the box's minimum
+			Assert.Equal(0, ppc.StartPage);
+			Assert.Equal(1, num.Value);
 			dlg.Document = Document(delegate(string s) { log += s; });
 			ppc.Refresh();                                            // the preview finds no pages
 			num.Value = 4;
