@@ -60,6 +60,12 @@ public class SmallControlTests
 		Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(25, 10).ToArgb());
 		Assert.Equal(Color.White.ToArgb(), b.GetPixel(26, 10).ToArgb());
 		Assert.Equal(Color.White.ToArgb(), b.GetPixel(97, 10).ToArgb());
+		// Half of a range in the tens of millions, as for a file's bytes: 48 pixels of bar.
+		bar.Maximum = 50000020;
+		bar.Value = 25000020;
+		b = Shot(bar);
+		Assert.Equal(Color.Blue.ToArgb(), b.GetPixel(49, 10).ToArgb());
+		Assert.Equal(Color.White.ToArgb(), b.GetPixel(50, 10).ToArgb());
 		f.Close();
 	}
 
