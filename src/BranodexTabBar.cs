@@ -272,7 +272,7 @@ namespace QuasaVan.Tools
       Application.AddMessageFilter(this);
 
       // init mouse cursors
-      Assembly a = Assembly.GetAssembly(GetType());
+      Assembly a = Assembly.GetAssembly(typeof(BranodexTabBar));
       // Drag cursors are read from embedded resources; _tabDragCursor is shown while over a tab
       // and _tabDragNotCursor when the pointer is past either end of the tabs.
       System.IO.Stream s = a.GetManifestResourceStream("QuasaVan.Tools.Resources.TabDrag.cur");			
@@ -283,10 +283,11 @@ namespace QuasaVan.Tools
 
         protected override void Dispose(bool disposing)
     {
-      // Disposes the designer component container only when called with disposing true, then
-      // defers to the base Control.
+      // Removes the message filter and disposes the designer component container only when
+      // called with disposing true, then defers to the base Control.
       if( disposing )
       {
+        Application.RemoveMessageFilter(this);
         if(components != null)
         {
           components.Dispose();
@@ -1245,6 +1246,7 @@ namespace QuasaVan.Tools
         {
           g.DrawLine(pDark,r.Left,r.Top,r.Right-1,r.Top);
         }
+        pDark.Dispose();
       }
     }
 
@@ -1446,6 +1448,7 @@ namespace QuasaVan.Tools
       Graphics g2 = Graphics.FromHwnd(Handle);
       g2.DrawImageUnscaled(bmp,di.RectDraw.X,di.RectDraw.Y);
       g2.Dispose();
+      bmp.Dispose();
     }
 
     /// <summary>
@@ -1491,7 +1494,13 @@ namespace QuasaVan.Tools
         f = Font;
         // Pinned tabs are marked by an underlined font, in both the button and painted paths.
         if(di.TabItem.Pinned)
-          f = new Font(f,f.Style|FontStyle.Underline);
+        {
+          Font cur = di.Button.Font;
+          if(cur.Name == f.Name && cur.Size == f.Size && cur.Style == (f.Style|FontStyle.Underline))
+            f = cur;
+          else
+            f = new Font(f,f.Style|FontStyle.Underline);
+        }
 
         di.Button.Font = f;
         di.Button.Show();
@@ -1617,6 +1626,7 @@ namespace QuasaVan.Tools
       }
 
       g.DrawImageUnscaled(bmp,x1,y1,bmp.Width,bmp.Height);
+      bmp.Dispose();
     }
 
     /// <summary>
@@ -2591,6 +2601,7 @@ namespace QuasaVan.Tools
         {
           e.Graphics.DrawLine(pDark,r.Left,r.Top,r.Right-1,r.Top);
         }
+        pDark.Dispose();
       }
     }
 
@@ -2715,6 +2726,7 @@ namespace QuasaVan.Tools
       // while HideSelection is on: the bar repaints and SelectionChanged is raised again.
       if(e.Button != MouseButtons.Left)
         return;
+      _dragStartTick = 0;
       
       int idx = IndexFromPoint(e.X,e.Y);
       
@@ -2793,7 +2805,7 @@ namespace QuasaVan.Tools
       {
         if( idx >= 0 )
         {
-          if(_fMultiline)
+          if(_fMultiline || !_fAllowDragMove)
             return;
 
           // The first move with the left button held over a tab records the time and the tab; a
@@ -2948,6 +2960,7 @@ namespace QuasaVan.Tools
 
           g.DrawImageUnscaled(b,0,0);
         }
+        b.Dispose();
       }
 
       // check button state
