@@ -32,7 +32,7 @@ namespace QuasaVan.Tools
 			}
 		}
 
-		[Localizable(true),Category("Appearance"),Description("Text that will appear on the tab for this TabPage."),DefaultValue("TabItem")]
+		[Localizable(true),Category("Appearance"),Description("Text that will appear on the tab for this TabPage."),DefaultValue("")]
 		public new string Text
 		{
 			set
