@@ -321,6 +321,14 @@ public class TabTests
 		DragOver(bar, b);
 		Assert.Same(a, items[0]);
 		Assert.Equal("AC;A long name nowB;", log);
+		// With AllowDragMove off, a left-button move picks no tab to drag.
+		bar.AllowDragMove = false;
+		typeof(Control).GetMethod("OnDragDrop", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar,
+			new object[] { new DragEventArgs(null, 0, 0, 0, DragDropEffects.Move, DragDropEffects.Move) });
+		Point pc = Center(bar, c);
+		WinApi.SendMessage(bar.Handle, 0x200, 1, (pc.Y << 16) | pc.X);
+		DragOver(bar, b);
+		Assert.Same(b, items[1]);
 		f.Close();
 	}
 
