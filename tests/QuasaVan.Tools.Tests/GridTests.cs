@@ -133,6 +133,11 @@ public class GridTests
 		Assert.Equal("cherry Almond", rows());
 		grid.Items[1].SubItems[0].Text = "walnut";
 		Assert.Equal("walnut", grid[2, 0].Value);
+		// Values shorter than the row sets the first cells and leaves the rest.
+		grid.Items[1].SubItems.Values = new object[] { "pecan" };
+		Assert.Equal("pecan", grid[2, 0].Value);
+		Assert.Equal("Nut", grid[2, 1].Value);
+		grid.Items[1].SubItems[0].Text = "walnut";
 		grid.RemoveRow(grid.Items[0]);
 		Assert.Equal("walnut", rows());
 		Assert.Equal(-1, grid.SelectedIndex);
