@@ -202,6 +202,13 @@ public class GridTests
 		Assert.Equal(Color.Honeydew, grid[2, 0].View.BackColor);
 		grid.Items[0].SubItems[0].SetDefaultView();
 		Assert.Equal(Color.Honeydew, grid[1, 0].View.BackColor);
+		// A row styled before it joins the grid takes its styles along.
+		BranodexGridItem styled = new BranodexGridItem(new string[] { "s", "t" });
+		styled.BackColor = Color.Pink;
+		styled.ForeColor = Color.Navy;
+		grid.Items.Add(styled);
+		Assert.Equal(Color.Pink, styled.SubItems[0].Cell.View.BackColor);
+		Assert.Equal(Color.Navy, styled.SubItems[1].Cell.View.ForeColor);
 	}
 
 	[Fact]
