@@ -176,6 +176,9 @@ public class Methods
 	/// </summary>
 	private static IShellFolder _desktopFolder = null;
 
+	[DllImport("user32.dll")]
+	private static extern bool DestroyIcon(IntPtr hIcon);
+
 
 	/// <summary>
 	/// Mirrors srcDir into destDir: creates the destination if needed, recurses into subfolders,
@@ -401,11 +404,13 @@ public static void Draw3DBorder(System.Windows.Forms.Control c, Graphics g)
 	// lines there.
 	g.DrawLine(newPen, L+1, T+1, R-2-1, T+1);
 	g.DrawLine(newPen, L+1, T+1, L+1, B-2-1);
+	newPen.Dispose();
 
 	// druk een border lijn
 	newPen = new Pen(SystemColors.ControlDark);
 	g.DrawLine(newPen, L, T, R-2, T);
 	g.DrawLine(newPen, L, T, L, B-2);
+	newPen.Dispose();
 
 	// Draw the illusion of shadings
 	newPen = new Pen(System.Windows.Forms.ControlPaint.Light(c.BackColor));
@@ -755,8 +760,8 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 
 	/// <summary>
 	/// SHGFI_USEFILEATTRIBUTES has the shell choose the icon from the name and the supplied
-	/// attributes rather than reading the file. The returned Icon wraps the shell's handle; null
-	/// comes back if the call or the wrapping throws.
+	/// attributes rather than reading the file. The returned Icon is a copy of the shell's icon,
+	/// whose handle is destroyed; null comes back if the call or the wrapping throws.
 	/// </summary>
 	private static Icon GetIcon(System.IO.FileInfo fi, QuasaVan.Tools.Win32.ShellFileInfoFlags sizeFlag)
 	{
@@ -771,7 +776,9 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		{
 			// Ask the shell for the icon
 			QuasaVan.Tools.Win32.WinApi.SHGetFileInfo(fi.FullName, fileAttributes, out shfi, cbFileInfo, flags);
-			return Icon.FromHandle(shfi.hIcon);
+			Icon icon = (Icon)Icon.FromHandle(shfi.hIcon).Clone();
+			DestroyIcon(shfi.hIcon);
+			return icon;
 		}
 		catch{}
 
@@ -795,7 +802,9 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 			// Ask the shell for the icon
 			QuasaVan.Tools.Win32.WinApi.SHGetFileInfo(strFilename, fileAttributes, 
 						out shfi, cbFileInfo, flags);
-			return Icon.FromHandle(shfi.hIcon);
+			Icon icon = (Icon)Icon.FromHandle(shfi.hIcon).Clone();
+			DestroyIcon(shfi.hIcon);
+			return icon;
 		}
 		catch{}
 
@@ -819,7 +828,9 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		{
 			// Ask the shell for the icon
 			QuasaVan.Tools.Win32.WinApi.SHGetFileInfo(pidl, fileAttributes, out shfi, cbFileInfo, flags);
-			return Icon.FromHandle(shfi.hIcon);
+			Icon icon = (Icon)Icon.FromHandle(shfi.hIcon).Clone();
+			DestroyIcon(shfi.hIcon);
+			return icon;
 		}
 		catch{}
 
@@ -1075,17 +1086,18 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 	/// </summary>
 	public static bool LoadRegistry(string filename)
 	{
+		StreamReader sw = null;
 		try
 		{
 			int nIndex, dWord;
 			string strLine, strKey, strValue;
 			RegistryKey reg, regSub;
 
-			StreamReader sw = File.OpenText(filename);
+			sw = File.OpenText(filename);
 			if((strLine = sw.ReadLine()) == null || !strLine.Equals("REGEDIT4"))
 				return false;
 
-			while((strLine = sw.ReadLine()) != null)
+			while((strLine != null && strLine.StartsWith("[")) || (strLine = sw.ReadLine()) != null)
 			{
 				if(strLine.StartsWith("["))
 				{
@@ -1123,9 +1135,8 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 							break;
 					}
 
-					// The first line that does not start with a quote ends this key's values and
-					// is consumed here rather than checked as a header; SerializeRegistry writes a
-					// blank line before every header.
+					// The first line that does not start with a quote ends this key's values; a
+					// header read here is taken up by the outer loop as the next key.
 					while((strLine = sw.ReadLine()) != null && strLine.StartsWith("\""))
 					{
 						nIndex = strLine.IndexOf("\"=");
@@ -1162,6 +1173,11 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 			string strError = ex.Message;
 			return false;
 		}
+		finally
+		{
+			if (sw != null)
+				sw.Close();
+		}
 
 		return true;
 	}
@@ -1179,7 +1195,7 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 	{
 		FormMessageBox msgBox = new FormMessageBox();
 		msgBox.Message = msg;
-		return QuasaVan.Tools.Methods.ShowDialog(msgBox, skin);
+		return QuasaVan.Tools.Methods.ShowMessageBox(msgBox, skin);
 	}
 
 	public static DialogResult MessageBox(string msg, string title, GalveVel skin)
@@ -1187,7 +1203,7 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		FormMessageBox msgBox = new FormMessageBox();
 		msgBox.Message = msg;
 		msgBox.Title = title;
-		return QuasaVan.Tools.Methods.ShowDialog(msgBox, skin);
+		return QuasaVan.Tools.Methods.ShowMessageBox(msgBox, skin);
 	}
 
 	public static DialogResult MessageBox(string msg, string title, MessageBoxButtons buttons, GalveVel skin)
@@ -1196,7 +1212,7 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		msgBox.Message = msg;
 		msgBox.Title = title;
 		msgBox.MessageBoxButtons = buttons;
-		return QuasaVan.Tools.Methods.ShowDialog(msgBox, skin);
+		return QuasaVan.Tools.Methods.ShowMessageBox(msgBox, skin);
 	}
 
 	public static DialogResult MessageBox(string msg, string title, MessageBoxButtons buttons, MessageBoxIcon icon, GalveVel skin)
@@ -1206,7 +1222,7 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		msgBox.Title = title;
 		msgBox.MessageBoxButtons = buttons;
 		msgBox.MessageBoxIcon = icon;
-		return QuasaVan.Tools.Methods.ShowDialog(msgBox, skin);
+		return QuasaVan.Tools.Methods.ShowMessageBox(msgBox, skin);
 	}
 
 	public static DialogResult MessageBox(string msg, string title, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton button, GalveVel skin)
@@ -1217,7 +1233,19 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		msgBox.MessageBoxButtons = buttons;
 		msgBox.MessageBoxIcon = icon;
 		msgBox.MessageBoxDefaultButton = button;
-		return QuasaVan.Tools.Methods.ShowDialog(msgBox, skin);
+		return QuasaVan.Tools.Methods.ShowMessageBox(msgBox, skin);
+	}
+
+	private static DialogResult ShowMessageBox(FormMessageBox msgBox, GalveVel skin)
+	{
+		try
+		{
+			return QuasaVan.Tools.Methods.ShowDialog(msgBox, skin);
+		}
+		finally
+		{
+			msgBox.Dispose();
+		}
 	}
 
 	/// <summary>
@@ -1252,7 +1280,7 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 	public static void ResetMouseHover(IntPtr handle, int initialDelay)
 	{
 		QuasaVan.Tools.Win32.TRACKMOUSEEVENT trackMouseEvent = new QuasaVan.Tools.Win32.TRACKMOUSEEVENT();
-		trackMouseEvent.cbSize = 16;
+		trackMouseEvent.cbSize = (uint)Marshal.SizeOf(trackMouseEvent);
 		trackMouseEvent.dwFlags = QuasaVan.Tools.Win32.TrackEventFlags.TME_HOVER;
 		trackMouseEvent.hWnd = handle;
 		trackMouseEvent.dwHoverTime = Convert.ToUInt16(initialDelay);
@@ -1267,9 +1295,10 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 	/// </summary>
 	public static bool SerializeRegistry(string filename, RegistryKey reg)
 	{
+		StreamWriter sw = null;
 		try
 		{
-			StreamWriter sw = File.CreateText(filename);
+			sw = File.CreateText(filename);
 			sw.Write("REGEDIT4\n\n");
 			sw.Write("[" + reg.Name + "]" + "\n");
 			QuasaVan.Tools.Methods.SerializeRegistryLoop(sw, reg);
@@ -1279,6 +1308,11 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		{
 			string strError = ex.Message;
 			return false;
+		}
+		finally
+		{
+			if (sw != null)
+				sw.Close();
 		}
 
 		return true;
@@ -1304,11 +1338,10 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 		string[] strSubKeys = reg.GetSubKeyNames();
 		foreach (string strKey in strSubKeys)
 		{
-			// The name comes from GetSubKeyNames, so CreateSubKey opens an existing subkey for
-			// writing.
-			RegistryKey regSub = reg.CreateSubKey(strKey);
+			RegistryKey regSub = reg.OpenSubKey(strKey);
 			sw.Write("\n[" + regSub.Name + "]" + "\n");
 			QuasaVan.Tools.Methods.SerializeRegistryLoop(sw, regSub);
+			regSub.Close();
 		}
 	}
 
