@@ -97,6 +97,7 @@ namespace QuasaVan.Tools
         /// when it is zero and freed only when Dispose brings it back to zero.
         /// </summary>
         private static int nInited = 0;
+        private bool _fInited = false;
         private GalveVel _skin;
         /// <summary>
         /// Byte length of the loaded stream, captured at play start and used by ResumePlay to
@@ -161,7 +162,7 @@ namespace QuasaVan.Tools
         /// <summary>
         /// Shared by both constructors. It stores the form handle for BASS_Init, performs the
         /// one-time process-wide BASS setup when no instance is live, and always creates the
-        /// callback delegates when setup succeeds.
+        /// callback delegates.
         /// </summary>
         private void InitMultiMedia(Form form)
         {
@@ -183,9 +184,11 @@ namespace QuasaVan.Tools
                 if (!Un4seen.Bass.Bass.BASS_Init(1,44100,Un4seen.Bass.BASSInit.BASS_DEVICE_SPEAKERS,_hForm,null) )
                 {
                     // On failure the error code is read and discarded and the method returns
-                    // before nInited is incremented or the delegates are created. The next
+                    // before nInited is incremented, so Dispose leaves the count alone. The next
                     // instance then attempts initialization again.
                     Un4seen.Bass.Bass.BASS_ErrorGetCode(); 
+                    _recordProcHandler = new Un4seen.Bass.RECORDPROC(RecordCallback);
+                    _wmaEncodeHandler = new Un4seen.Bass.AddOn.Wma.WMENCODEPROC(this.WmaEncoderCallback);
                     return;
                 }
                 Un4seen.Bass.Bass.BASS_RecordInit(0); // Initialize Bass for recording.
@@ -226,6 +229,7 @@ namespace QuasaVan.Tools
             // Counted only after successful initialization or when BASS is already up; Dispose
             // decrements it.
             nInited++;
+            _fInited = true;
 
             // Both delegates are bound to this instance, so callbacks update this instance's
             // buffer, file stream and encoder state.
@@ -240,9 +244,12 @@ namespace QuasaVan.Tools
         /// </summary>
         public void Dispose()
         {
-            // Each call decrements the shared counter. The last live instance frees all BASS
-            // output and recording resources, and earlier ones free only their own playback
-            // stream. Any exception is reported with its stack trace through Methods.MessageBox.
+            // Each call by an instance that InitMultiMedia counted decrements the shared counter.
+            // The last live instance frees all BASS output and recording resources, and earlier
+            // ones free only their own playback stream. Any exception is reported with its stack
+            // trace through Methods.MessageBox.
+            if (!_fInited)
+                return;
             try
             {
                 // Calling Dispose twice on one instance decrements the counter twice, so the count
@@ -379,6 +386,11 @@ namespace QuasaVan.Tools
             if (_playTimer!=null)
                 if (_playTimer.Enabled)
                     _playTimer.Stop();
+            if (_playTimer!=null)
+                _playTimer.Dispose();
+            if (_hPlay!=0)
+                Un4seen.Bass.Bass.BASS_StreamFree(_hPlay);
+            _hPlay = 0;
             try
             {
                 // Files ending in ".wma" in any letter case are opened through the WMA add-on, and
@@ -407,6 +419,8 @@ namespace QuasaVan.Tools
                         _playTimer.Tick+=new EventHandler(this.playTimerTick);
                         return _hPlay;
                     }
+                    Un4seen.Bass.Bass.BASS_StreamFree(_hPlay);
+                    _hPlay = 0;
                 }
                 else 
                     Un4seen.Bass.Bass.BASS_ErrorGetCode();
@@ -663,6 +677,13 @@ namespace QuasaVan.Tools
                         }
                         catch
                         {
+                            try
+                            {
+                                _fsRecord.Close();
+                            }
+                            catch
+                            {
+                            }
                             Methods.MessageBox("Error closing .wav file. May be out of disk space.", "Write Error", MessageBoxButtons.OK, this._skin);
                             return false;
                         }
