@@ -112,5 +112,7 @@ public class GalveVelTests
 			Assert.Equal(p.GetValue(skin, null), p.GetValue(copy, null));
 		Assert.Equal(Color.Red, copy.CustomColors[0]);
 		Assert.Equal(Color.White, copy.CustomColors[15]);
+		copy.CustomColors[1] = Color.Blue;	// the copy's table is its own
+		Assert.Equal(Color.White, skin.CustomColors[1]);
 	}
 }
