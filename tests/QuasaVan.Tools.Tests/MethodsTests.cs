@@ -154,6 +154,8 @@ public class MethodsTests : IDisposable
 			using (RegistryKey sub = key.CreateSubKey("Child")) sub.SetValue("Name", "x");
 			Assert.True(Methods.SerializeRegistry(file, key));
 		}
+		using (RegistryKey key = Registry.CurrentUser.OpenSubKey(name))	// opened to read only
+			Assert.True(Methods.SerializeRegistry(file, key));
 		Assert.Contains("\"Count\"=dword:0000001f", File.ReadAllText(file));
 		Registry.CurrentUser.DeleteSubKeyTree(name);
 		Assert.True(Methods.LoadRegistry(file));
@@ -163,6 +165,12 @@ public class MethodsTests : IDisposable
 			Assert.Equal(31, key.GetValue("Count"));
 			Assert.Equal("x", key.OpenSubKey("Child").GetValue("Name"));
 		}
+		Registry.CurrentUser.DeleteSubKeyTree(name);
+		// A key's header may follow the values before it with no blank line between.
+		File.WriteAllText(file, "REGEDIT4\n\n[HKEY_CURRENT_USER\\" + name + "]\n\"A\"=\"1\"\n[HKEY_CURRENT_USER\\" + name + "\\Child]\n\"B\"=\"2\"\n");
+		Assert.True(Methods.LoadRegistry(file));
+		using (RegistryKey key = Registry.CurrentUser.OpenSubKey(name))
+			Assert.Equal("2", key.OpenSubKey("Child").GetValue("B"));
 		Registry.CurrentUser.DeleteSubKeyTree(name);
 		File.WriteAllText(file = Path.Combine(_dir, "bad1.txt"), "REGEDIT5\n");
 		Assert.False(Methods.LoadRegistry(file));
