@@ -255,5 +255,12 @@ public class MultiMediaTests : IDisposable
 		MultiMedia c = new MultiMedia(); // sets BASS up again
 		Assert.Equal(new[] { "Microphone", "Line In" }, c.RecordInputs);
 		c.Dispose();
+		Assert.True(Un4seen.Bass.Bass.BASS_Init(1, 44100, Un4seen.Bass.BASSInit.BASS_DEVICE_SPEAKERS, 0, null));
+		MultiMedia d = new MultiMedia(); // BASS is taken: its own set-up fails
+		d.Dispose();
+		Un4seen.Bass.Bass.BASS_Free();
+		MultiMedia e = new MultiMedia(); // sets BASS up again
+		Assert.Equal("Microphone", Un4seen.Bass.Bass.BASS_RecordGetInputName(0));
+		e.Dispose();
 	}
 }
