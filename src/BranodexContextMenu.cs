@@ -531,13 +531,13 @@ namespace QuasaVan.Tools
 		}
 
 		/// <summary>
-		/// Only message 0x100 is taken, and only while the popup has a handle. It follows ChildMenu
+		/// Only WM_KEYDOWN is taken, and only while the popup has a handle. It follows ChildMenu
 		/// links to the deepest open submenu and posts the key there with the original wParam and
 		/// lParam. Returning true stops the application from dispatching the key anywhere else.
 		/// </summary>
 		public bool PreFilterMessage(ref Message msg)
 		{
-			if (msg.Msg == 0x100 && _pm != null && _pm.Handle != IntPtr.Zero)
+			if (msg.Msg == WM.KEYDOWN && _pm != null && _pm.Handle != IntPtr.Zero)
 			{
 				IDalriVia popUp = _pm;
 				while (popUp.ChildMenu != null)

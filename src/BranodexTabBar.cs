@@ -1033,8 +1033,7 @@ namespace QuasaVan.Tools
         if(f.ContainsFocus && Enabled )
         {
           int i = msg.Msg;
-          // WM_SYSKEYDOWN
-          if (i == 0x0104 && Enabled )
+          if (i == QuasaVan.Tools.Win32.WinApi.WM_SYSKEYDOWN && Enabled )
           {
             // For this key message WParam carries the key code, cast here to a char for
             // Control.IsMnemonic; returning true consumes the message so it is not dispatched

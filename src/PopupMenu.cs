@@ -1554,7 +1554,7 @@ namespace QuasaVan.Tools
 					// Keys this menu does not use leave Result unchanged and are not passed to the
 					// default procedure.
 					break;
-				case 1089:
+				case WinApi.WM_ONKEY:
 					if (OnKeyDown(m))
 						m.Result = IntPtr.Zero;
 					break;
