@@ -877,7 +877,7 @@ namespace QuasaVan.Tools
 					if (mc.Image != null)
 						img = mc.Image;
 					else if (mc.ImageList != null && mc.ImageIndex >= 0)
-						img = (Image) mc.ImageList.Images[mc.ImageIndex];
+						img = mc.ImageList.Images[mc.ImageIndex];
 				}
 				catch (Exception)
 				{
@@ -887,7 +887,7 @@ namespace QuasaVan.Tools
 				{
 					// True when the image fits inside the check cell; only fitting images are
 					// drawn unscaled, the rest are scaled into their centred rectangle.
-					bool fMultipleOf18 = ((img.Width <= rectCheck.Width) && !(img.Height > rectCheck.Height));
+					bool fFitsCheck = ((img.Width <= rectCheck.Width) && !(img.Height > rectCheck.Height));
 					Bitmap bm = new Bitmap(img);
 					Rectangle rect = Methods.CenteredRect(rectCheck, bm.Width, bm.Height);
 					if (mc.Enabled)
@@ -908,7 +908,7 @@ namespace QuasaVan.Tools
 							// The grey silhouette goes one pixel down and right of the centred
 							// spot and the colour image one pixel up and left, so the icon seems
 							// lifted with a shadow under it.
-							if (fMultipleOf18)
+							if (fFitsCheck)
 							{
 								rect.Offset(1, 1);
 								g.DrawImageUnscaled(bm2, rect);
@@ -938,13 +938,13 @@ namespace QuasaVan.Tools
 										bm2.SetPixel(i, j, c2);
 									}
 								}
-							if (fMultipleOf18)
+							if (fFitsCheck)
 								g.DrawImageUnscaled(bm2, rect);
 							else
 								g.DrawImage(bm2, rect);
 							bm2.Dispose();
 						}
-						else if (fMultipleOf18)
+						else if (fFitsCheck)
 							g.DrawImageUnscaled(bm, rect);
 						else
 							g.DrawImage(bm, rect);
