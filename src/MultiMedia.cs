@@ -280,93 +280,93 @@ namespace QuasaVan.Tools
             // Resolves the file behind a Windows event sound from the current user's sound scheme
             // and hands it to Play(string). It silently does nothing when any registry step
             // throws, when no sound is set, or when the file cannot be found.
-            string strSoundNq = null;
-            RegistryKey x, xApp, xScheme, xApps, xDotDefault, xsndKey, rkCurrent;
+            string strFile = null;
+            RegistryKey rkCUser, rkAppEvents, rkSchemes, rkApps, rkDotDefault, rkSound, rkCurrent;
             try
             {
-                x = Registry.CurrentUser;
+                rkCUser = Registry.CurrentUser;
                 // CreateSubKey opens the key or creates it when absent, so a missing branch yields
                 // an empty key instead of null, and the later GetValue returns the empty default.
-                xApp = x.CreateSubKey(REG_APPEVENTS);
-                xScheme = xApp.CreateSubKey(REG_SCHEMES);
-                xApps = xScheme.CreateSubKey(REG_APPS);
-                xDotDefault = xApps.CreateSubKey(REG_DOTDEFAULT);
+                rkAppEvents = rkCUser.CreateSubKey(REG_APPEVENTS);
+                rkSchemes = rkAppEvents.CreateSubKey(REG_SCHEMES);
+                rkApps = rkSchemes.CreateSubKey(REG_APPS);
+                rkDotDefault = rkApps.CreateSubKey(REG_DOTDEFAULT);
                 // Maps the enum to its event key name. A value without a case leaves the name
                 // null, and the following CreateSubKey throws into the catch, so nothing plays.
                 switch(sSound)
                 {
                     case SystemSound.Beep              :
                     {
-                        strSoundNq = REG_BEEP;
+                        strFile = REG_BEEP;
                         break;
                     }
                     case SystemSound.Asterisk          :
                     {
-                        strSoundNq = REG_SYSTEMASTERISK;
+                        strFile = REG_SYSTEMASTERISK;
                         break;
                     }
                     case SystemSound.Exclamation       :
                     {
-                        strSoundNq = REG_SYSTEMEXCLAMATION;
+                        strFile = REG_SYSTEMEXCLAMATION;
                         break;
                     }
                     case SystemSound.Hand              :
                     {
-                        strSoundNq = REG_SYSTEMHAND;
+                        strFile = REG_SYSTEMHAND;
                         break;
                     }
                     case SystemSound.Question          :
                     {
-                        strSoundNq = REG_SYSTEMQUESTION;
+                        strFile = REG_SYSTEMQUESTION;
                         break;
                     }
                     case SystemSound.MenuPopup         :
                     {
-                        strSoundNq = REG_MENUPOPUP;
+                        strFile = REG_MENUPOPUP;
                         break;
                     }
                 }                
                 // The unnamed default value of the event's ".Current" subkey holds the chosen
                 // sound path.
-                xsndKey = xDotDefault.CreateSubKey(strSoundNq);
-                rkCurrent = xsndKey.CreateSubKey(REG_DOTCURRENT);
-                strSoundNq = (string) rkCurrent.GetValue("",""); 
+                rkSound = rkDotDefault.CreateSubKey(strFile);
+                rkCurrent = rkSound.CreateSubKey(REG_DOTCURRENT);
+                strFile = (string) rkCurrent.GetValue("",""); 
                 // An empty current setting falls back to the event's ".Default" subkey. If that is
                 // empty too, the method returns at the check after the catch.
-                if (strSoundNq.Equals(""))
+                if (strFile.Equals(""))
                 {
                     rkCurrent.Close();
-                    rkCurrent = xsndKey.CreateSubKey(REG_DOTDEFAULT);
-                    strSoundNq = (string) rkCurrent.GetValue("","");
+                    rkCurrent = rkSound.CreateSubKey(REG_DOTDEFAULT);
+                    strFile = (string) rkCurrent.GetValue("","");
                 }
                 rkCurrent.Close();
-                xsndKey.Close();
-                xDotDefault.Close();
-                xApps.Close();
-                xScheme.Close();
-                xApp.Close();
-                x.Close();
+                rkSound.Close();
+                rkDotDefault.Close();
+                rkApps.Close();
+                rkSchemes.Close();
+                rkAppEvents.Close();
+                rkCUser.Close();
                 // Registry sound paths may contain variables such as %SystemRoot%, so they are
                 // expanded before being tested as files.
-                strSoundNq = Environment.ExpandEnvironmentVariables(strSoundNq);
+                strFile = Environment.ExpandEnvironmentVariables(strFile);
             }
             catch { return; }
-            if (strSoundNq.Equals(""))
+            if (strFile.Equals(""))
                 return;
-            FileInfo fi = new FileInfo(strSoundNq);
+            FileInfo fi = new FileInfo(strFile);
             // A bare file name that does not exist relative to the working directory is retried
             // under the Windows media folder. For example, "x.wav" becomes "media" and "x.wav"
             // joined under %SystemRoot% expanded, and if that is also missing the method returns
             // without playing.
             if (!fi.Exists) // try constructed filename
             {
-                strSoundNq = Path.Combine(Path.Combine("%SystemRoot%", "media"), strSoundNq); // try windows media directory
-                strSoundNq = Environment.ExpandEnvironmentVariables(strSoundNq);
-                fi = new FileInfo(strSoundNq);
+                strFile = Path.Combine(Path.Combine("%SystemRoot%", "media"), strFile); // try windows media directory
+                strFile = Environment.ExpandEnvironmentVariables(strFile);
+                fi = new FileInfo(strFile);
                 if (!fi.Exists)
                     return;
             }
-            Play(strSoundNq);
+            Play(strFile);
         }
 
         /// <summary>
