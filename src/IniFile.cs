@@ -186,7 +186,7 @@ namespace QuasaVan.Tools
 			{
 				try 
 				{
-					dReturn = (double) Convert.ToDouble(sVal);
+					dReturn = Convert.ToDouble(sVal);
 				}
 				catch 
 				{
@@ -224,7 +224,7 @@ namespace QuasaVan.Tools
 				{
 					// Text with a fractional part or outside the int range, such as "3.5" or
 					// "9999999999", throws and yields nDefault.
-					nReturn = (int) Convert.ToInt32(sVal);
+					nReturn = Convert.ToInt32(sVal);
 				}
 				catch 
 				{

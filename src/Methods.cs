@@ -1051,8 +1051,7 @@ public static void DrawSingleBorder(System.Windows.Forms.Control c, Graphics g)
 	public static Image IconToImage(Icon icon)
 	{
 		if (icon == null) return null;
-		Bitmap temp = System.Drawing.Bitmap.FromHicon(icon.Handle);
-		return temp;
+		return System.Drawing.Bitmap.FromHicon(icon.Handle);
 	}
 
 
