@@ -964,7 +964,8 @@ namespace QuasaVan.Tools {
 				positionType = PositionType.Subscript;
 			else
 				positionType = PositionType.Normal;
-			underlineType = (UnderlineType)cbxUnderlineType.SelectedIndex;
+			if (cbxUnderlineType.SelectedIndex != -1)
+				underlineType = (UnderlineType)cbxUnderlineType.SelectedIndex;
 		}
 
 		private void cbxFGColorDrawItem(object sender, DrawItemEventArgs e)
