@@ -583,7 +583,10 @@ namespace QuasaVan.Tools
 			else
 			{
 				if (base.Enabled && mc.Enabled)
-					g.DrawString(mc.Text, Font, Brushes.Black, point, _stringFormat);
+				{
+					using (SolidBrush textBrush = new SolidBrush(di.Selected ? _selectedTextColor : di.Highlight ? _highlightTextColor : ForeColor))
+						g.DrawString(mc.Text, Font, textBrush, point, _stringFormat);
+				}
 				else
 				{
 					RectangleF layoutRect = new RectangleF(point.X, point.Y, 

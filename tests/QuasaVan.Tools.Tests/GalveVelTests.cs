@@ -80,18 +80,30 @@ public class GalveVelTests
 		skin.TextFont = new Font(FontFamily.GenericSansSerif, 16f);
 		bar.GalveVel = skin;
 		Application.DoEvents();
-		// Read from the screen: DrawToBitmap would paint again, the skin then in place.
-		Rectangle r = bar.RectangleToScreen(bar.ClientRectangle);
-		int dark = 0;
+		int dark = OnScreen(bar, false);
+		Assert.True(dark > 100, dark + " dark pixels");	// "File" in 16 pt: about 180
+		skin.MenuBackColor = Color.Black;				// light text on a dark bar
+		skin.MenuTextColor = Color.White;
+		bar.Refresh();
+		Application.DoEvents();
+		int light = OnScreen(bar, true);
+		f.Close();
+		Assert.True(light > 100, light + " light pixels");
+	}
+
+	// Read from the screen: DrawToBitmap would paint again, the skin then in place.
+	static int OnScreen(Control c, bool light)
+	{
+		Rectangle r = c.RectangleToScreen(c.ClientRectangle);
+		int n = 0;
 		using (Bitmap b = new Bitmap(r.Width, r.Height))
 		{
 			using (Graphics g = Graphics.FromImage(b)) g.CopyFromScreen(r.Location, Point.Empty, r.Size);
 			for (int x = 0; x < r.Width; x++)
 				for (int y = 0; y < r.Height; y++)
-					if (b.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
+					if (b.GetPixel(x, y).GetBrightness() >= 0.5f == light) n++;
 		}
-		f.Close();
-		Assert.True(dark > 100, dark + " dark pixels");	// "File" in 16 pt: about 180
+		return n;
 	}
 
 	[Fact]
