@@ -957,7 +957,8 @@ namespace QuasaVan.Tools
 			if (!btnPin.Enabled) { return; }
 
 			_tabSelected.Pinned = !_tabSelected.Pinned;
-			DrawTab(_diSelectedIdx);
+			if (_diSelectedIdx >= 0)
+				DrawTab(_diSelectedIdx);
 			if (PinClick != null)
 			{
 				TabItemCollectionArgs tica = new TabItemCollectionArgs(_diSelectedIdx, _tabSelected);
@@ -1385,7 +1386,7 @@ namespace QuasaVan.Tools
 		{
 			if (_fBeginInit || _fInApplySkin) { return; }
 
-			if (_rectTabs.Width == 0)
+			if (_rectTabs.Width <= 0)
 			{
 				DrawBackground(g);
 				DrawBorderLine(g);

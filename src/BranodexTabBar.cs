@@ -2022,7 +2022,10 @@ namespace QuasaVan.Tools
           dr.Row = row;
 
           if(img != null)
+          {
             dr.ImageSize = new Size(img.Width,img.Height);
+            img.Dispose();
+          }
       
           _drawInfos.Add(dr);
       
@@ -2059,7 +2062,7 @@ namespace QuasaVan.Tools
       {
         // In multiline mode the row holding the selected tab is placed next to the border and the
         // other rows are stacked away from it in row order.
-        rowFirst = _tabSelected == null ? 0 //selected is not shown
+        rowFirst = _diSelectedIdx < 0 ? 0 //selected is not shown
                                         : ((DrawInfo)(_drawInfos[_diSelectedIdx])).Row; //selected that is shown
         // Top tabs start at the bottom of the tab area less the first row's height and the border
         // pixel: with Height 45, two rows of 22 and a border, the selected row sits at Y 22 and
@@ -2292,10 +2295,11 @@ namespace QuasaVan.Tools
         return;
 
       // Toggles the pinned flag on the selected tab and redraws just that tab, whose pinned text
-      // is underlined; the pin glyph is updated on the next paint.
+      // is underlined, when it is in view; the pin glyph is updated on the next paint.
       _tabSelected.Pinned = !_tabSelected.Pinned;
       
-      DrawTab(_diSelectedIdx);
+      if(_diSelectedIdx >= 0)
+        DrawTab(_diSelectedIdx);
 
       if(_pinClick != null)
       {
@@ -2940,7 +2944,7 @@ namespace QuasaVan.Tools
 
       // With no laid-out area, background and border are drawn directly; otherwise the whole tab
       // area is composed in an off-screen bitmap and copied in one draw.
-      if(_rectTabs.Width == 0)
+      if(_rectTabs.Width <= 0)
       {
         DrawBackground(g);
         DrawBorderLine(g);

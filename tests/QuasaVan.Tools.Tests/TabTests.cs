@@ -285,6 +285,16 @@ public class TabTests
 		bar.ScrollLeft();
 		Assert.Equal(Point.Empty, Center(bar, items[0]));
 		Assert.NotEqual(Point.Empty, Center(bar, items[1]));
+		bar.ShowPin = true;
+		bar.ScrollRight();
+		bar.ScrollRight();
+		Assert.Equal(Point.Empty, Center(bar, items[1]));
+		Click(Button(bar, "btnPin"));						// pins the selected tab out of view
+		Assert.True(items[1].Pinned);
+		bar.Dock = DockStyle.None;
+		bar.Width = 20;									// narrower than its buttons
+		Application.DoEvents();
+		bar.Refresh();
 		f.Close();
 	}
 
@@ -367,6 +377,9 @@ public class TabTests
 		Assert.True(Center(bar, items[11]).Y > Center(bar, items[0]).Y);
 		bar.TabPosition = TabPosition.Bottom;
 		Assert.True(Center(bar, items[11]).Y < Center(bar, items[0]).Y);
+		items[11].Visible = false;							// laid out without the selected tab
+		Application.DoEvents();
+		Assert.NotEqual(Point.Empty, Center(bar, items[0]));
 		f.Close();
 	}
 }
