@@ -73,7 +73,7 @@ namespace QuasaVan.Tools
                     IntPtr i = Marshal.AllocHGlobal(Marshal.SizeOf(t));
                     if (i != IntPtr.Zero)
                     {
-                        Marshal.StructureToPtr(t, i, true);
+                        Marshal.StructureToPtr(t, i, false);
                         WinApi.SendMessage(base.Handle, 1074, 0, i);
                         Marshal.FreeHGlobal(i);
                         WinApi.SendMessage(base.Handle, 1027, 3, 200);
@@ -120,6 +120,7 @@ namespace QuasaVan.Tools
 
                 if (base.Handle != System.IntPtr.Zero)
                 {
+                    base.DestroyHandle();
                     CreateTooltipWindow();
                 }
             }

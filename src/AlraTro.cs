@@ -184,12 +184,12 @@ namespace QuasaVan.Tools
 			set
 			{
 				// An unchanged value returns early. Any other value destroys the current window
-				// and builds a new one, unless the new text is empty, which leaves no tooltip.
+				// and builds a new one, unless the new text is empty or null, which leaves no tooltip.
 				if (_strTooltip.Equals(value))
 					return;
 				if (Handle != IntPtr.Zero)
 					DestroyHandle();
-				_strTooltip = value;
+				_strTooltip = value ?? "";
 				if (_strTooltip.Equals(""))
 					return;
 				CreateTooltipWindow();

@@ -152,7 +152,7 @@ namespace QuasaVan.Tools
 			autoPosition=false;
 
 			// Set new control's position
-			cNew.Location=new Point(cOld.Location.X,cNew.Location.Y);
+			cNew.Location=_orientation.Equals(Orientation.Horizontal) ? new Point(cOld.Location.X,cNew.Location.Y) : new Point(cNew.Location.X,cOld.Location.Y);
 
 			// Update old control - assume it's just to the right or bottom of it's previous position
 			if(_orientation.Equals(Orientation.Horizontal))

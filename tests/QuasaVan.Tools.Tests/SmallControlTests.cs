@@ -245,6 +245,12 @@ public class SmallControlTests
 		Assert.True(vb[2].Visible);
 		Assert.False(vb[3].Visible);
 		Assert.Equal(3, DropArrow(v).ContextMenuDrop.MenuCmds.Count);
+		BranodexButton second = new BranodexButton();
+		second.Bounds = new Rectangle(0, 60, 40, 20);
+		v.AddBefore(vb[1], second);					// takes vb[1]'s row, not its own
+		Application.DoEvents();
+		Assert.Equal(0, vb[0].Top);
+		Assert.Equal(22, second.Top);
 		f.Close();
 	}
 
@@ -271,6 +277,10 @@ public class SmallControlTests
 		Assert.Null(NativeWindow.FromHandle(second));
 		tip.ToolTip = "";
 		Assert.Equal(IntPtr.Zero, tip.Handle);
+		tip.ToolTip = "again";
+		tip.ToolTip = null;							// as empty: no window
+		Assert.Equal(IntPtr.Zero, tip.Handle);
+		Assert.Equal("", tip.ToolTip);
 		f.Close();
 	}
 }
