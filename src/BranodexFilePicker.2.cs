@@ -1228,9 +1228,12 @@ namespace QuasaVan.Tools
 		private void formLoaded(object sender, System.EventArgs e)
 		{
 			Methods.PropogateSkin(this, _skin);
-			GalveVel sk = _skin.Clone() ;
-			sk.ButtonColor = _skin.BackColor ;
-			this.btnBack.GalveVel = this.btnUpLevel.GalveVel = this.btnNewFolder.GalveVel = this.btnView.GalveVel = this.btnDesktop.GalveVel = this.btnMyDoc.GalveVel = this.btnMyComputer.GalveVel = this.btnMyNetwork.GalveVel = sk ;
+			if (_skin != null)
+			{
+				GalveVel sk = _skin.Clone() ;
+				sk.ButtonColor = _skin.BackColor ;
+				this.btnBack.GalveVel = this.btnUpLevel.GalveVel = this.btnNewFolder.GalveVel = this.btnView.GalveVel = this.btnDesktop.GalveVel = this.btnMyDoc.GalveVel = this.btnMyComputer.GalveVel = this.btnMyNetwork.GalveVel = sk ;
+			}
 			this.btnBack.ContextMenuDrop = _ctxBack ;
 			PIDL p = branodexFileView1.Utilities.GetSpecialFolderPIDL(SpecialFolders.Desktop);
 			btnDesktop.Image = Methods.IconToImage(branodexFileView1.Utilities.GetShellIconFromPIDL(p, ShellIconTypes.LargeIcon)) ;

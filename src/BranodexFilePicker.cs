@@ -1859,12 +1859,15 @@ namespace QuasaVan.Tools
 			Methods.PropogateSkin(this, _skin);
 			// The toolbar and shortcut buttons share a clone whose ButtonColor equals the
 			// background, so the caller's skin object is left unchanged.
-			GalveVel objNew = _skin.Clone();
-			objNew.ButtonColor = _skin.BackColor;
+			if(_skin != null)
+			{
+				GalveVel objNew = _skin.Clone();
+				objNew.ButtonColor = _skin.BackColor;
 
-			btnBack.GalveVel = btnUpLevel.GalveVel = btnNewFolder.GalveVel = btnView.GalveVel =
-			btnDesktop.GalveVel = btnMyDoc.GalveVel = btnMyComputer.GalveVel = btnMyNetwork.GalveVel =
-				objNew;
+				btnBack.GalveVel = btnUpLevel.GalveVel = btnNewFolder.GalveVel = btnView.GalveVel =
+				btnDesktop.GalveVel = btnMyDoc.GalveVel = btnMyComputer.GalveVel = btnMyNetwork.GalveVel =
+					objNew;
+			}
 
 			// Back's drop arrow shows _ctxBack, which btnBackDropClick fills.
 			btnBack.ContextMenuDrop = _ctxBack;

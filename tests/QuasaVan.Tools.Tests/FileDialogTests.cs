@@ -104,6 +104,7 @@ public class FileDialogTests : IDisposable
 		picker.DefaultExt = " .md";
 		picker.FileName = Path.Combine(_dir, "a");       // splits into InitialDirectory and the name box
 		picker.Multiselect = true;
+		picker.GalveVel = null;                          // no skin: the form's own colours
 		string a = Path.Combine(_dir, "a.txt"), b = Path.Combine(_dir, "b.log");
 		DialogResult result = Run(picker, () =>
 		{
