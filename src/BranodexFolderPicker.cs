@@ -369,8 +369,8 @@ namespace QuasaVan.Tools
 			if (uiExtractedAttributes.Equals(uiOnlyAllowedAttributes))
 			{
 				textBoxFolder.Text = liFirstSelection.DisplayName;
-				// Stores the file pane's current folder, not the selected item's own path, while
-				// the box shows the item's name.
+				// BranodexFileView.Path is the selected item's own full path, so Path names the
+				// folder whose name the box shows.
 				_selectedPath = branodexFileView1.Path;
 			}
 		}

@@ -1,7 +1,7 @@
 /*
  * Typed list of selected grid items built on BranodexSelectedCollectionBase. The indexer casts the
  * base entry to BranodexGridItem. Add, AddRange and Insert forward to the base and are internal, so
- * only this assembly can change the selection. The owning view passed in is kept in _parent.
+ * only this assembly can change the selection. The owning view passed in is kept in the base's Parent.
  */
 using System.Collections;
 

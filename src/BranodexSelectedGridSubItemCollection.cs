@@ -1,7 +1,7 @@
 /*
  * Typed list of selected grid subitems built on BranodexSelectedCollectionBase. The indexer casts the
  * base entry to BranodexGridSubItem. Add, AddRange and Insert forward to the base and are internal, so
- * only this assembly can change the selection. The owning view is kept in _parent.
+ * only this assembly can change the selection. The owning view is kept in the base's Parent.
  */
 using System.Collections;
 
@@ -15,7 +15,7 @@ namespace QuasaVan.Tools
 
 		public BranodexSelectedGridSubItemCollection(BranodexGridView parent)
 		{
-			_parent = parent;
+			Parent = parent;
 		}
 
 		private void Clear()

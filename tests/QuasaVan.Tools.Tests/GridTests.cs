@@ -266,6 +266,7 @@ public class GridTests
 		Assert.Equal(1, grid.SelectedItems.Count);
 		Assert.Same(grid.Items[1], grid.SelectedItems[0]);
 		Assert.Same(grid, grid.SelectedItems.Parent);
+		Assert.Same(grid, new BranodexSelectedGridSubItemCollection(grid).Parent);
 		grid.Selection.SelectRow(1, true);
 		Assert.Equal(new[] { 1, 0 }, rows);
 		Assert.Same(grid.Items[0], grid.SelectedItems[0]);
